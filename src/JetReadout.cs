@@ -1,0 +1,29 @@
+using UnityEngine;
+using TMPro;
+
+[RequireComponent(typeof(TMP_Text))]
+public class JetReadout : MonoBehaviour
+{
+    TMP_Text text;
+
+    JetControls jet;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        text = GetComponent<TMP_Text>();
+        jet = FindObjectOfType<JetControls>();
+        text.text = "INFO";
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Truncates speed and altitude to one decimal place through Utilities.TruncateToStr.
+        text.text =
+            "INFO" + "\n" +
+            "  speed: " + Utilities.TruncateToStr(jet.Velocity.magnitude, 1) + "m/s\n" +
+            "  altitude: " + Utilities.TruncateToStr(jet.transform.position.y, 1) + "m\n" +
+            "";
+    }
+}
