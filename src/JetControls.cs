@@ -1034,12 +1034,12 @@ public class JetControls : MonoBehaviour {
         float relativeForwardVelocity = Mathf.Max(0, localVelocity.z);
         // Only forward speed feeds the curve; flying backwards is treated as zero speed.
         float steeringMultiplier = steeringCurve.Evaluate(relativeForwardVelocity); // Higher speed == smoother turning
-        Vector3 targetAngularVelocity = Vector3.Scale(steering, turnSpeed * steeringMultiplier);
+        Vector3 targetAngularVelocityDegrees = Vector3.Scale(steering, turnSpeed * steeringMultiplier);
         Vector3 localAngularVelocityDegrees = localAngularVelocity * Mathf.Rad2Deg;
         float dt = Time.fixedDeltaTime;
 
         //Steering logic for velocity magnification, makes turning smooth
-        Vector3 correction = new Vector3(CalculateSteering(dt, localAngularVelocityDegrees.x, targetAngularVelocity.x, turnAcceleration.x * steeringMultiplier), CalculateSteering(dt, localAngularVelocityDegrees.y, targetAngularVelocity.y, turnAcceleration.y * steeringMultiplier), CalculateSteering(dt, localAngularVelocityDegrees.z, targetAngularVelocity.z, turnAcceleration.z * steeringMultiplier));
+        Vector3 correction = new Vector3(CalculateSteering(dt, localAngularVelocityDegrees.x, targetAngularVelocityDegrees.x, turnAcceleration.x * steeringMultiplier), CalculateSteering(dt, localAngularVelocityDegrees.y, targetAngularVelocityDegrees.y, turnAcceleration.y * steeringMultiplier), CalculateSteering(dt, localAngularVelocityDegrees.z, targetAngularVelocityDegrees.z, turnAcceleration.z * steeringMultiplier));
         // The correction is in degrees per second and is converted back to radians. VelocityChange
         // applies it directly, ignoring mass.
         rb.AddRelativeTorque(correction * Mathf.Deg2Rad, ForceMode.VelocityChange);

@@ -3,9 +3,35 @@ using UnityEngine;
 
 public static class MeshGenerator
 {
+    /// <summary>
+    /// The cube has side 1 and is centred on the origin; its eight corners are shared, so the
+    /// normals are smoothed as in Cylinder and Cone.
+    /// </summary>
     public static Mesh Cube()
     {
-        return null;
+        Mesh m = new Mesh();
+        List<Vector3> verts = new List<Vector3>();
+        // Vertices 0 to 3 are the front face (z = -0.5) and 4 to 7 the back face, each starting
+        // at the bottom left and going counter-clockwise as seen from the front.
+        for (int i = 0; i < 8; ++i)
+        {
+            int corner = i % 4;
+            verts.Add(new Vector3(corner == 1 || corner == 2 ? 0.5f : -0.5f, corner >= 2 ? 0.5f : -0.5f, i < 4 ? -0.5f : 0.5f));
+        }
+        m.vertices = verts.ToArray();
+        // Two triangles a face, wound clockwise as seen from outside: front, back, top, bottom,
+        // right, left.
+        m.triangles = new int[]
+        {
+            3, 2, 1, 3, 1, 0,
+            6, 7, 4, 6, 4, 5,
+            3, 7, 6, 3, 6, 2,
+            0, 1, 5, 0, 5, 4,
+            1, 2, 6, 1, 6, 5,
+            0, 4, 7, 0, 7, 3
+        };
+        m.RecalculateNormals();
+        return m;
     }
     /// <summary>
     /// The cylinder runs along +Z from 0 to length; subdivisions must be at least 3 to give a

@@ -63,7 +63,7 @@ public class PacketDrop : MonoBehaviour
         // Meter always drops.
         float dropOdd = 101;
         //health drop
-        if (scaling == DropType.health)
+        if (scaling == DropType.Health)
         {
             dropOdd = GetOdds(GameInfo.Instance.currentHealth);
         }
