@@ -1,0 +1,314 @@
+using System;
+using System.IO;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using UnityEngine.VFX;
+
+/// <summary>
+/// The game's scenes, built in code as short as they can be: one object for each kind the jobs
+/// need, serialized values set as the inspector would, blank placeholder art.
+/// </summary>
+public static class Scenes
+{
+    /// <summary>The project's input actions, one asset shared by every scene, as Unity's assets are.</summary>
+    static InputActionAsset controls;
+
+    public static void Register()
+    {
+        Host.AddScene("Tutorial", () => Flight());
+        Host.AddScene("Level", () => Flight());
+    }
+
+    // ---- small builders ----
+
+    static GameObject Make(string name, Transform parent = null, params Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        if (parent != null)
+            go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static T Set<T>(T target, string field, object value)
+    {
+        return Host.Set(target, field, value);
+    }
+
+    /// <summary>A UI object at (x, y) on its parent, w by h.</summary>
+    static RectTransform Ui(string name, Transform parent, float x = 0, float y = 0, float w = 100, float h = 100, params Type[] components)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        RectTransform rect = (RectTransform)go.transform;
+        rect.anchoredPosition = new Vector2(x, y);
+        rect.sizeDelta = new Vector2(w, h);
+        foreach (Type type in components)
+            go.AddComponent(type);
+        return rect;
+    }
+
+    static TMP_Text Text(string name, Transform parent, float x, float y)
+    {
+        return Ui(name, parent, x, y, 300, 60).gameObject.AddComponent<TextMeshProUGUI>();
+    }
+
+    /// <summary>A curve through (time, value) pairs.</summary>
+    static AnimationCurve Curve(params float[] pairs)
+    {
+        Keyframe[] keys = new Keyframe[pairs.Length / 2];
+        for (int i = 0; i < keys.Length; i++)
+            keys[i] = new Keyframe(pairs[2 * i], pairs[2 * i + 1]);
+        return new AnimationCurve(keys);
+    }
+
+    static Sprite[] Sprites(int count)
+    {
+        Sprite[] sprites = new Sprite[count];
+        for (int i = 0; i < count; i++)
+            sprites[i] = new Sprite { name = "Blank " + i };
+        return sprites;
+    }
+
+    static T[] Many<T>(Func<int, T> make, int count)
+    {
+        T[] items = new T[count];
+        for (int i = 0; i < count; i++)
+            items[i] = make(i);
+        return items;
+    }
+
+    /// <summary>Prefabs are kept under an inactive root, so they never wake themselves.</summary>
+    static GameObject prefabs;
+
+    static GameObject Prefab(string name, params Type[] components)
+    {
+        if (prefabs == null)
+        {
+            prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+        }
+        return Make(name, prefabs.transform, components);
+    }
+
+    static Pooler Pool(string name, GameObject prefab, int size)
+    {
+        Pooler pooler = Make(name).AddComponent<Pooler>();
+        Set(pooler, "prefab", prefab);
+        return Set(pooler, "initialPoolSize", size);
+    }
+
+    // ---- the scenes ----
+
+    /// <summary>What flying and the HUD need: input, camera, jet, explosion, HUD and ground.</summary>
+    static JetControls Flight()
+    {
+        prefabs = null;
+        if (controls == null)
+            controls = InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Controls.inputactions")));
+        GameObject input = Make("InputManager");
+        input.AddComponent<InputManager>();
+        input.GetComponent<PlayerInput>().actions = controls;
+
+        GameObject ground = Make("Ground", null, typeof(Terrain), typeof(TerrainCollider));
+
+        GameObject jetObject = Make("Jet", null, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(PositionUpdater));
+        jetObject.tag = "Player";
+        jetObject.layer = 6;
+        jetObject.transform.position = new Vector3(0, 100, 0);
+        jetObject.GetComponent<BoxCollider>().size = new Vector3(6, 2, 8);
+        JetControls jet = jetObject.AddComponent<JetControls>();
+
+        GameObject camera = Make("Main Camera", null, typeof(Camera));
+        camera.tag = "MainCamera";
+        FollowCam follow = camera.AddComponent<FollowCam>();
+        Set(follow, "target", jet);
+        Set(follow, "normalOffset", new Vector3(0, 3, 0));
+        Set(follow, "boostingOffset", new Vector3(0, 2, -4));
+        Set(follow, "brakingOffset", new Vector3(0, 4, 2));
+        Set(follow, "fovCurve", Curve(0, 60, 150, 90));
+        Set(follow, "screenShakeCurve", Curve(0, 1, 1, 0));
+
+        GameObject explosion = Make("Explosion", null, typeof(VisualEffect));
+        Set(explosion.AddComponent<MultiSound>(), "clips", new[] { new AudioClip() });
+        explosion.AddComponent<Explosion>();
+
+        GameObject missile = Prefab("Missile", typeof(Rigidbody), typeof(SphereCollider), typeof(Missile));
+        missile.GetComponent<Rigidbody>().useGravity = false;
+        missile.GetComponent<SphereCollider>().isTrigger = true;
+
+        HUD hud = Hud();
+
+        // Thrust and lift
+        Set(jet, "maxThrust", 100f);
+        Set(jet, "boosterThrust", 200f);
+        Set(jet, "boosterMeterCost", 0.25f);
+        Set(jet, "maxSpeed", 150f);
+        Set(jet, "liftPower", 0.0005f);
+        Set(jet, "yawLiftPower", 0.0005f);
+        Set(jet, "yawThrustMultiplier", 1f);
+        Set(jet, "liftAOA", Curve(-30, -1, 0, 0, 30, 1));
+        // Drag
+        Set(jet, "drag", 0.01f);
+        Set(jet, "inducedDrag", 0.0001f);
+        Set(jet, "inducedDragCurve", Curve(0, 1, 150, 1));
+        Set(jet, "hoverDrag", 0.05f);
+        // Steering
+        Set(jet, "steeringCurve", Curve(0, 0.5f, 100, 1));
+        Set(jet, "turnSpeed", new Vector3(60, 30, 120));
+        Set(jet, "turnAcceleration", new Vector3(180, 90, 360));
+        Set(jet, "hoverTurnSpeed", 2f);
+        Set(jet, "hoverTurnAcceleration", 0.1f);
+        // Combat
+        Set(jet, "maxShieldHealth", 100f);
+        Set(jet, "shieldRegenSpeed", 1f);
+        Set(jet, "sheildCellRegenAmount", 30f);
+        Set(jet, "energyRegenSpeed", 0.05f);
+        Set(jet, "energyCellRegenAmount", 0.3f);
+        Set(jet, "maxRaycastDist", 1000f);
+        Set(jet, "raycastMask", ~((1 << 2) | (1 << 6)));
+        Set(jet, "gunFireInterval", 0.1f);
+        Set(jet, "overheatTime", 3f);
+        Set(jet, "coolOffSpeed", 1f);
+        Set(jet, "overheatPenaltyTime", 2f);
+        Set(jet, "lockOnTime", 1f);
+        Set(jet, "lockOnAngle", 10f);
+        Set(jet, "stayLockedAngle", 20f);
+        Set(jet, "missilePooler", Pool("Missile Pooler", missile, 4));
+        Set(jet, "missileFireSpeed", 50f);
+        Set(jet, "missileAcceleration", 3000f);
+        Set(jet, "missileMeterCost", 0.25f);
+        Set(jet, "missileRaycastLevels", 3);
+        Set(jet, "missileRaycastsPerLevel", 8);
+        Set(jet, "missileRaycastAngle", 10f);
+        // Sounds: blank placeholder clips, each source on its own child
+        foreach (string clip in new[] { "shootSound", "gunLockSound", "gunOverheatSound", "missileTargetEngageSound", "missileTargetLockSound", "missileTargetDisengageSound", "missileFireSound", "boostSound", "brakeSound" })
+            Set(jet, clip, new AudioClip { name = clip });
+        Set(Make("Hit Sound", jetObject.transform).AddComponent<MultiSound>(), "clips", new[] { new AudioClip() });
+        Set(jet, "hitSoundSource", jetObject.GetComponentInChildren<MultiSound>());
+        foreach (string source in new[] { "gunLockingSoundSource", "gunOverheatSoundSource", "engineSoundSource", "boostSoundSource", "brakeSoundSource" })
+            Set(jet, source, Make(source, jetObject.transform).AddComponent<AudioSource>());
+        // Other
+        Set(jet, "startSpeed", 50f);
+        Set(jet, "startThrottle", ThrottleLevel.Medium);
+        Set(jet, "startMeter", 1f);
+        Set(jet, "collisionDamageThreshold", 20f);
+        Set(jet, "highCollisionDamageThreshold", 80f);
+        // Graphics: plain transforms and blank effects
+        GameObject graphics = Make("Graphics", jetObject.transform);
+        Set(jet, "graphics", graphics);
+        Set(jet, "thrusterTrails", Many(i => Make("Thruster Trail", graphics.transform).AddComponent<VisualEffect>(), 2));
+        Set(jet, "boosterEffect", Make("Booster", graphics.transform).AddComponent<VisualEffect>());
+        Set(jet, "boosterPop", Make("Booster Pop", graphics.transform).AddComponent<VisualEffect>());
+        Set(jet, "machineGunMuzzleFlashes", Many(i => Make("Muzzle Flash", graphics.transform).AddComponent<VisualEffect>(), 2));
+        Set(jet, "overheatSmokeTrails", Many(i => Make("Overheat Smoke", graphics.transform).AddComponent<VisualEffect>(), 2));
+        Set(jet, "bulletTrails", Many(i => Make("Bullet Trail", graphics.transform), 2));
+        Set(jet, "bulletTrailMaterial", new Material());
+        Set(jet, "hud", hud);
+        Set(jet, "pitchRudders", Many(i => Make("Pitch Rudder", graphics.transform).transform, 2));
+        Set(jet, "yawRudders", Many(i => Make("Yaw Rudder", graphics.transform).transform, 2));
+        Set(jet, "rollRudders", Many(i => Make("Roll Rudder", graphics.transform).transform, 2));
+        Set(jet, "engineFlaps", Many(i => Make("Engine Flap", graphics.transform).transform, 2));
+        return jet;
+    }
+
+    /// <summary>The HUD on a 1920x1080 canvas, with every field it reads.</summary>
+    static HUD Hud()
+    {
+        RectTransform screen = Ui("Canvas", null, 0, 0, 1920, 1080, typeof(Canvas));
+        // The caution tape is made first, so that it has started when the HUD reads its colour.
+        RectTransform tape = Ui("Caution Tape", screen, 0, 0, 1920, 1080);
+        Ui("Tape", tape, 0, 0, 1920, 1080, typeof(Image)).GetComponent<Image>().color = new Color(1, 0.8f, 0, 0.6f);
+        HUDElement cautionTape = tape.gameObject.AddComponent<HUDElement>();
+        RectTransform canvas = Ui("HUD", screen, 0, 0, 1920, 1080);
+        HUD hud = canvas.gameObject.AddComponent<HUD>();
+        Set(hud, "cautionTape", cautionTape);
+        Ui("Frame", canvas, 0, 0, 1920, 1080, typeof(Image));
+
+        Set(hud, "gunReticle", Reticle(canvas));
+        Set(hud, "energyMeter", Meter("Energy Meter", canvas, -700, -400));
+        Set(hud, "meterInfo", Text("Energy Info", canvas, -700, -460));
+        Set(hud, "missileUsageMeter", Meter("Missile Usage Meter", canvas, -700, -350));
+        Set(hud, "missileUsageInfo", Text("Missile Usage Info", canvas, -700, -300));
+        Set(hud, "throttleGauge", Meter("Throttle Gauge", canvas, 700, -400));
+        Set(hud, "throttleInfo", Text("Throttle Info", canvas, 700, -460));
+        Set(hud, "shieldGauge", Meter("Shield Gauge", canvas, 700, -300));
+        Set(hud, "shieldInfo", Text("Shield Info", canvas, 700, -250));
+        TMP_Text warning = Text("Warning", canvas, 0, 300);
+        warning.gameObject.SetActive(false);
+        Set(hud, "warning", warning);
+
+        RectTransform radio = Ui("Radio", canvas, -600, 300, 500, 200, typeof(Animator), typeof(Image));
+        HUDRadio hudRadio = radio.gameObject.AddComponent<HUDRadio>();
+        Set(hudRadio, "text", Text("Radio Text", radio, 0, 0));
+        Set(hud, "radio", hudRadio);
+
+        RectTransform mode = Ui("Mode", canvas, 0, -450, 300, 60, typeof(Animator));
+        Text("Mode Text", mode, 0, 0);
+        Set(hud, "modeText", mode.gameObject.AddComponent<ModeText>());
+        Set(hud, "generalInfoText", Text("General Info", canvas, -700, 400));
+
+        RectTransform missileReticle = (RectTransform)Prefab("Missile Lock Reticle", typeof(RectTransform), typeof(Image)).transform;
+        missileReticle.gameObject.AddComponent<MissileLockReticle>();
+        Set(hud, "missileReticlePrefab", missileReticle.gameObject);
+
+        Set(hud, "damageEffects", new[] { Ui("Damage Left", canvas, -960, 0, 0, 1080, typeof(Image)), Ui("Damage Right", canvas, 960, 0, 0, 1080, typeof(Image)) });
+        Set(hud, "damageEffectWidth", Curve(0, 200, 1, 0));
+        Set(hud, "damageEffectTime", 0.5f);
+
+        RectTransform targetInfo = Ui("Target Info", canvas, 300, 0, 300, 120, typeof(Animator));
+        Set(hud, "targetInfoText", Text("Target Text", targetInfo, 0, 0));
+        Set(hud, "targetAngleText", Text("Target Angle", targetInfo, 0, -60));
+        Set(hud, "targetInfoAnim", targetInfo.GetComponent<Animator>());
+
+        Text("Jet Readout", canvas, 700, 400).gameObject.AddComponent<JetReadout>();
+        return hud;
+    }
+
+    static BlipMeter Meter(string name, Transform parent, float x, float y)
+    {
+        BlipMeter meter = Ui(name, parent, x, y, 200, 40, typeof(Image)).gameObject.AddComponent<BlipMeter>();
+        return Set(meter, "meterStates", Sprites(5));
+    }
+
+    static MainReticle Reticle(Transform canvas)
+    {
+        RectTransform root = Ui("Main Reticle", canvas, 0, 0, 100, 100, typeof(Image));
+        MainReticle reticle = root.gameObject.AddComponent<MainReticle>();
+        RectTransform brackets = Ui("Brackets", root);
+        for (int i = 0; i < 4; i++)
+        {
+            RectTransform b = Ui("Bracket " + i, brackets, 0, 0, 20, 20);
+            MainReticleBracket bracket = b.gameObject.AddComponent<MainReticleBracket>();
+            Set(bracket, "position", i);
+            Set(bracket, "bracket0", Ui("Arm 0", b, 0, 0, 20, 4, typeof(Image)));
+            Set(bracket, "bracket90", Ui("Arm 90", b, 0, 0, 20, 4, typeof(Image)));
+            Set(bracket, "maxOffsetFromFlip", 8f);
+        }
+        Set(reticle, "bracketsParent", brackets);
+        Set(reticle, "maxBracketDist", 60f);
+        Set(reticle, "overheatMeter", Meter("Overheat Meter", root, -40, 0));
+        Set(reticle, "maxOverheatMeterDist", 40f);
+        Set(reticle, "overheatMeterOffset", -20f);
+        FlashingGraphic icon = Ui("Overheat Icon", root, 0, -60, 30, 30, typeof(Image)).gameObject.AddComponent<FlashingGraphic>();
+        Set(icon, "color1", Color.red);
+        Set(icon, "color2", Color.yellow);
+        Set(icon, "hiddenColor", Color.clear);
+        Set(icon, "flashTime", 0.25f);
+        Set(icon, "transitionCurve", Curve(0, 0, 1, 1));
+        Set(reticle, "overheatWarningIcon", icon);
+        Set(reticle, "overheatWarningThreshold", 0.7f);
+        Set(reticle, "enemyHealthMeter", Meter("Enemy Health Meter", root, 40, 0));
+        Set(reticle, "maxEnemyHealthMeterDist", 40f);
+        Set(reticle, "enemyHealthMeterOffset", 20f);
+        Set(reticle, "noTargetBracketsDist", 1f);
+        Set(reticle, "lockingOnBracketsFlip", 0.5f);
+        Set(reticle, "lockingOnBracketsDist", 0.6f);
+        Set(reticle, "lockedBracketsFlip", 1f);
+        Set(reticle, "lockedBracketsDist", 0.3f);
+        Set(reticle, "missileBracketsDist", 1.5f);
+        Set(reticle, "reticleDot", Ui("Dot", root, 0, 0, 8, 8, typeof(Image)).GetComponent<Image>());
+        return reticle;
+    }
+}
