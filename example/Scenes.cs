@@ -18,8 +18,16 @@ public static class Scenes
     public static void Register()
     {
         Host.AddScene("Tutorial", () => Flight());
-        Host.AddScene("Level", () => Flight());
+        Host.AddScene("Level", () => Level(Flight()));
+        // The project's layers: 6 the jet, 7 its missiles, 8 enemy shots, 9 enemies; the
+        // collision matrix keeps shots off their own side.
+        Physics.IgnoreLayerCollision(PlayerLayer, PlayerShotLayer);
+        Physics.IgnoreLayerCollision(PlayerShotLayer, PlayerShotLayer);
+        Physics.IgnoreLayerCollision(EnemyShotLayer, EnemyLayer);
+        Physics.IgnoreLayerCollision(EnemyShotLayer, EnemyShotLayer);
     }
+
+    const int PlayerLayer = 6, PlayerShotLayer = 7, EnemyShotLayer = 8, EnemyLayer = 9;
 
     // ---- small builders ----
 
@@ -115,7 +123,7 @@ public static class Scenes
 
         GameObject jetObject = Make("Jet", null, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(PositionUpdater));
         jetObject.tag = "Player";
-        jetObject.layer = 6;
+        jetObject.layer = PlayerLayer;
         jetObject.transform.position = new Vector3(0, 100, 0);
         jetObject.GetComponent<BoxCollider>().size = new Vector3(6, 2, 8);
         JetControls jet = jetObject.AddComponent<JetControls>();
@@ -135,6 +143,7 @@ public static class Scenes
         explosion.AddComponent<Explosion>();
 
         GameObject missile = Prefab("Missile", typeof(Rigidbody), typeof(SphereCollider), typeof(Missile));
+        missile.layer = PlayerShotLayer;
         missile.GetComponent<Rigidbody>().useGravity = false;
         missile.GetComponent<SphereCollider>().isTrigger = true;
 
@@ -167,7 +176,7 @@ public static class Scenes
         Set(jet, "energyRegenSpeed", 0.05f);
         Set(jet, "energyCellRegenAmount", 0.3f);
         Set(jet, "maxRaycastDist", 1000f);
-        Set(jet, "raycastMask", ~((1 << 2) | (1 << 6)));
+        Set(jet, "raycastMask", ~((1 << 2) | (1 << PlayerLayer) | (1 << PlayerShotLayer) | (1 << EnemyShotLayer)));
         Set(jet, "gunFireInterval", 0.1f);
         Set(jet, "overheatTime", 3f);
         Set(jet, "coolOffSpeed", 1f);
@@ -211,6 +220,49 @@ public static class Scenes
         Set(jet, "rollRudders", Many(i => Make("Roll Rudder", graphics.transform).transform, 2));
         Set(jet, "engineFlaps", Many(i => Make("Engine Flap", graphics.transform).transform, 2));
         return jet;
+    }
+
+    /// <summary>A cell the jet flies through; its tag says what it restores.</summary>
+    static GameObject Cell(string tag, Vector3 position, bool prefab = false)
+    {
+        GameObject cell = prefab ? Prefab(tag, typeof(SphereCollider)) : Make(tag, null, typeof(SphereCollider));
+        cell.tag = tag;
+        cell.transform.position = position;
+        cell.GetComponent<SphereCollider>().isTrigger = true;
+        cell.GetComponent<SphereCollider>().radius = 5;
+        return cell;
+    }
+
+    /// <summary>A target box of the given side, with its hit effect and sound.</summary>
+    static TestShootable Target(string name, Vector3 position, float side, EnemyType type = EnemyType.none, Transform parent = null)
+    {
+        GameObject target = Make(name, parent, typeof(BoxCollider), typeof(AudioSource));
+        target.transform.position = position;
+        target.GetComponent<BoxCollider>().size = Vector3.one * side;
+        TestShootable shootable = target.AddComponent<TestShootable>();
+        Set(shootable, "hitEffect", Make("Hit Effect", target.transform).AddComponent<VisualEffect>());
+        Set(shootable, "hitSound", new AudioClip());
+        Set(shootable, "type", type);
+        return shootable;
+    }
+
+    /// <summary>Combat: targets ahead of the jet, cells, an obstacle and a crate that drops items.</summary>
+    static void Level(JetControls jet)
+    {
+        Target("Target", new Vector3(0, 100, 400), 10);
+        Target("Target Right", new Vector3(23, 100, 400), 16);
+        Target("Target Left", new Vector3(-23, 100, 400), 16);
+        Target("Target High", new Vector3(0, 123, 400), 16);
+        Cell("Shield Cell", new Vector3(0, 100, -150));
+        Cell("Energy Cell", new Vector3(0, 100, -200));
+        GameObject obstacle = Make("Obstacle", null, typeof(BoxCollider));
+        obstacle.transform.position = new Vector3(300, 100, 0);
+        obstacle.GetComponent<BoxCollider>().size = Vector3.one * 50;
+
+        Pool("Item Pooler", Cell("Energy Cell", Vector3.zero, true), 3);
+        PacketDrop drop = Target("Supply Crate", new Vector3(0, 100, -300), 10).gameObject.AddComponent<PacketDrop>();
+        Set(drop, "scaling", 1);
+        Set(drop, "dropItemPoolerName", "Item Pooler");
     }
 
     /// <summary>The HUD on a 1920x1080 canvas, with every field it reads.</summary>

@@ -275,6 +275,22 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        /// <summary>The layer collision matrix of the project's physics settings.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignoredLayers.Add((layer1, layer2));
+                ignoredLayers.Add((layer2, layer1));
+            }
+            else
+            {
+                ignoredLayers.Remove((layer1, layer2));
+                ignoredLayers.Remove((layer2, layer1));
+            }
+        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
@@ -341,7 +357,7 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || ra == rb || !Overlap(a, b, out Vector3 normal))
+                    if ((ra == null && rb == null) || ra == rb || ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer)) || !Overlap(a, b, out Vector3 normal))
                         continue;
                     now.Add((a, b));
                     messages.Add((a, b, normal));
@@ -443,6 +459,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             touching.Clear();
+            ignoredLayers.Clear();
         }
     }
 }
