@@ -234,9 +234,10 @@ public static class Scenes
     }
 
     /// <summary>A target box of the given side, with its hit effect and sound.</summary>
-    static TestShootable Target(string name, Vector3 position, float side, EnemyType type = EnemyType.none, Transform parent = null)
+    static TestShootable Target(string name, Vector3 position, float side, EnemyType type = EnemyType.none, bool prefab = false)
     {
-        GameObject target = Make(name, parent, typeof(BoxCollider), typeof(AudioSource));
+        Type[] components = { typeof(BoxCollider), typeof(AudioSource) };
+        GameObject target = prefab ? Prefab(name, components) : Make(name, null, components);
         target.transform.position = position;
         target.GetComponent<BoxCollider>().size = Vector3.one * side;
         TestShootable shootable = target.AddComponent<TestShootable>();
@@ -263,6 +264,85 @@ public static class Scenes
         PacketDrop drop = Target("Supply Crate", new Vector3(0, 100, -300), 10).gameObject.AddComponent<PacketDrop>();
         Set(drop, "scaling", 1);
         Set(drop, "dropItemPoolerName", "Item Pooler");
+        Enemies();
+    }
+
+    /// <summary>An enemy shot on the enemy shot layer, sent along its facing.</summary>
+    static GameObject Shot(string name, float speed, float damage)
+    {
+        GameObject shot = Prefab(name, typeof(SphereCollider));
+        shot.layer = EnemyShotLayer;
+        shot.GetComponent<SphereCollider>().isTrigger = true;
+        EnemyProjectile projectile = shot.AddComponent<EnemyProjectile>();
+        shot.GetComponent<Rigidbody>().useGravity = false;
+        Set(projectile, "speed", speed);
+        Set(projectile, "damage", damage);
+        return shot;
+    }
+
+    static PlayerTracking Tracker(GameObject enemy, float speed, float avoidanceRadius)
+    {
+        PlayerTracking tracker = enemy.GetComponent<PlayerTracking>() ?? enemy.AddComponent<PlayerTracking>();
+        Set(tracker, "speed", speed);
+        Set(tracker, "turningSpeed", 60f);
+        Set(tracker, "avoidanceRadius", avoidanceRadius);
+        return Set(tracker, "avoidanceMask", 1);
+    }
+
+    static EnemySpawner Spawner(string name, Pooler pooler, EnemyType type, float spawnTime)
+    {
+        EnemySpawner spawner = Make(name).AddComponent<EnemySpawner>();
+        Set(spawner, "enemyPooler", pooler);
+        Set(spawner, "type", type);
+        Set(spawner, "minSpawnDistance", 200f);
+        Set(spawner, "spawnTime", spawnTime);
+        return Set(spawner, "minEnemiesActive", 1);
+    }
+
+    /// <summary>Spawn points, wisps and turrets with their spawners and pools, a test turret and an enemy missile.</summary>
+    static void Enemies()
+    {
+        foreach (Vector3 point in new[] { new Vector3(0, 150, 700), new Vector3(500, 150, 500), new Vector3(-500, 150, 500), new Vector3(0, 150, -700) })
+            Make("Spawn Point", null, typeof(SpawnPoint)).transform.position = point;
+
+        GameObject laser = Shot("Laser", 150, 10);
+        laser.AddComponent<LineRenderer>();
+        laser.AddComponent<LaserBeamUpdater>();
+        Pool("Laser Projectile Pooler", laser, 5);
+        Pool("Turret Projectile Pooler", Shot("Turret Projectile", 120, 2), 20);
+
+        GameObject wisp = Target("Wisp", Vector3.zero, 6, EnemyType.wisp, true).gameObject;
+        wisp.layer = EnemyLayer;
+        Tracker(wisp, 30, 10);
+        WhispShooting shooting = wisp.AddComponent<WhispShooting>();
+        wisp.AddComponent<LineRenderer>().enabled = false;
+        Set(shooting, "range", 300f);
+        Set(shooting, "blocksLineOfSight", 1);
+        Spawner("Wisp Spawner", Pool("Wisp Pooler", wisp, 3), EnemyType.wisp, 20);
+
+        GameObject turret = Target("Turret", Vector3.zero, 8, EnemyType.turret, true).gameObject;
+        turret.layer = EnemyLayer;
+        Tracker(turret, 0, -1);
+        TurretScript turretScript = turret.AddComponent<TurretScript>();
+        Set(turretScript, "blocksLineOfSight", 1);
+        Set(turretScript, "projectilePoolerName", "Turret Projectile Pooler");
+        Set(turretScript, "range", 500f);
+        Spawner("Turret Spawner", Pool("Turret Pooler", turret, 2), EnemyType.turret, 30);
+
+        GameObject missile = Prefab("Enemy Missile", typeof(SphereCollider), typeof(Rigidbody));
+        missile.layer = EnemyShotLayer;
+        missile.GetComponent<Rigidbody>().isKinematic = true;
+        EnemyMissile enemyMissile = missile.AddComponent<EnemyMissile>();
+        Tracker(missile, 60, 10);
+        Set(enemyMissile, "hits", 1 | (1 << PlayerLayer));
+        Set(enemyMissile, "destroyAfter", 8f);
+        GameObject launcher = Make("Test Turret");
+        launcher.transform.position = new Vector3(-300, 100, 300);
+        launcher.transform.rotation = Quaternion.LookRotation(new Vector3(1, 0, -1));
+        TestTurret testTurret = launcher.AddComponent<TestTurret>();
+        Set(testTurret, "projectile", missile);
+        Set(testTurret, "fireInterval", 5f);
+        Set(testTurret, "firePosition", Make("Fire Position", launcher.transform).transform);
     }
 
     /// <summary>The HUD on a 1920x1080 canvas, with every field it reads.</summary>
