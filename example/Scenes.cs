@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using UnityEngine.VFX;
@@ -17,17 +20,20 @@ public static class Scenes
 
     public static void Register()
     {
-        Host.AddScene("Tutorial", () => Flight());
-        Host.AddScene("Level", () => Level(Flight()));
-        // The project's layers: 6 the jet, 7 its missiles, 8 enemy shots, 9 enemies; the
-        // collision matrix keeps shots off their own side.
+        Host.AddScene("Tutorial", () => Tutorial(Flight(false)));
+        Host.AddScene("Level", () => Level(Flight(true)));
+        // The project's layers: 2 triggers and cells (ignored by rays), 6 the jet, 7 its missiles,
+        // 8 enemy shots, 9 enemies; the collision matrix keeps shots off their own side and out of
+        // the triggers.
+        Physics.IgnoreLayerCollision(PlayerShotLayer, IgnoreRaycastLayer);
+        Physics.IgnoreLayerCollision(EnemyShotLayer, IgnoreRaycastLayer);
         Physics.IgnoreLayerCollision(PlayerLayer, PlayerShotLayer);
         Physics.IgnoreLayerCollision(PlayerShotLayer, PlayerShotLayer);
         Physics.IgnoreLayerCollision(EnemyShotLayer, EnemyLayer);
         Physics.IgnoreLayerCollision(EnemyShotLayer, EnemyShotLayer);
     }
 
-    const int PlayerLayer = 6, PlayerShotLayer = 7, EnemyShotLayer = 8, EnemyLayer = 9;
+    const int IgnoreRaycastLayer = 2, PlayerLayer = 6, PlayerShotLayer = 7, EnemyShotLayer = 8, EnemyLayer = 9;
 
     // ---- small builders ----
 
@@ -110,7 +116,7 @@ public static class Scenes
     // ---- the scenes ----
 
     /// <summary>What flying and the HUD need: input, camera, jet, explosion, HUD and ground.</summary>
-    static JetControls Flight()
+    static JetControls Flight(bool fadeIn)
     {
         prefabs = null;
         if (controls == null)
@@ -147,7 +153,12 @@ public static class Scenes
         missile.GetComponent<Rigidbody>().useGravity = false;
         missile.GetComponent<SphereCollider>().isTrigger = true;
 
-        HUD hud = Hud();
+        HUD hud = Hud(fadeIn);
+        // When the jet goes, the HUD's "signal lost" sign shows and flashes.
+        FlashingGraphic signalLost = hud.transform.parent.GetComponentsInChildren<FlashingGraphic>(true).First(f => f.name == "Signal Lost");
+        OnDestoryEnable onLost = jetObject.AddComponent<OnDestoryEnable>();
+        Set(onLost, "toBeEnabled", new List<MonoBehaviour> { signalLost });
+        Set(onLost, "objectToBeEnabled", new List<GameObject> { signalLost.gameObject });
 
         // Thrust and lift
         Set(jet, "maxThrust", 100f);
@@ -176,7 +187,7 @@ public static class Scenes
         Set(jet, "energyRegenSpeed", 0.05f);
         Set(jet, "energyCellRegenAmount", 0.3f);
         Set(jet, "maxRaycastDist", 1000f);
-        Set(jet, "raycastMask", ~((1 << 2) | (1 << PlayerLayer) | (1 << PlayerShotLayer) | (1 << EnemyShotLayer)));
+        Set(jet, "raycastMask", ~((1 << IgnoreRaycastLayer) | (1 << PlayerLayer) | (1 << PlayerShotLayer) | (1 << EnemyShotLayer)));
         Set(jet, "gunFireInterval", 0.1f);
         Set(jet, "overheatTime", 3f);
         Set(jet, "coolOffSpeed", 1f);
@@ -227,6 +238,7 @@ public static class Scenes
     {
         GameObject cell = prefab ? Prefab(tag, typeof(SphereCollider)) : Make(tag, null, typeof(SphereCollider));
         cell.tag = tag;
+        cell.layer = IgnoreRaycastLayer;
         cell.transform.position = position;
         cell.GetComponent<SphereCollider>().isTrigger = true;
         cell.GetComponent<SphereCollider>().radius = 5;
@@ -247,6 +259,50 @@ public static class Scenes
         return shootable;
     }
 
+    /// <summary>A radio message of (text, wait time) sections, made as the asset would be.</summary>
+    static RadioMessage Message(params (string text, float wait)[] sections)
+    {
+        RadioMessage message = ScriptableObject.CreateInstance<RadioMessage>();
+        RadioMessageSection[] list = new RadioMessageSection[sections.Length];
+        for (int i = 0; i < list.Length; i++)
+            list[i] = Set(Set(new RadioMessageSection(), "text", sections[i].text), "waitTime", sections[i].wait);
+        return Set(message, "sections", list);
+    }
+
+    /// <summary>A UnityEvent that shows the objective, as the scene's inspector wires it.</summary>
+    static UnityEvent ShowObjective(string objective)
+    {
+        UnityEvent shown = new UnityEvent();
+        shown.AddListener(() => UnityEngine.Object.FindObjectOfType<ObjectiveDisplay>().SetObjective(objective));
+        return shown;
+    }
+
+    static GameObject Trigger(string name, Vector3 position, Vector3 size)
+    {
+        GameObject trigger = Make(name, null, typeof(BoxCollider));
+        trigger.transform.position = position;
+        trigger.GetComponent<BoxCollider>().size = size;
+        trigger.GetComponent<BoxCollider>().isTrigger = true;
+        trigger.layer = IgnoreRaycastLayer;
+        return trigger;
+    }
+
+    static RadioTrigger Radio(Vector3 position, RadioMessage message, string objective)
+    {
+        RadioTrigger radio = Trigger("Radio Trigger", position, new Vector3(100, 100, 20)).AddComponent<RadioTrigger>();
+        Set(radio, "message", message);
+        return Set(radio, "onMessageFinished", ShowObjective(objective));
+    }
+
+    /// <summary>The tutorial: a radio briefing ahead of the jet and the exit to the Level.</summary>
+    static void Tutorial(JetControls jet)
+    {
+        Radio(new Vector3(0, 100, 300), Message(("@bControl@b: welcome, pilot.[0.5] Fly through the @#ffcc00gate@c\\ ahead.", 2), ("@iGood luck.@i", 1)), "Fly through the gate");
+        GameObject exit = Trigger("Tutorial Exit", new Vector3(0, 100, 1500), new Vector3(200, 200, 20));
+        exit.AddComponent<SceneLoader>();
+        Set(exit.AddComponent<TutorialExitTrigger>(), "sceneNameToLoad", "Level");
+    }
+
     /// <summary>Combat: targets ahead of the jet, cells, an obstacle and a crate that drops items.</summary>
     static void Level(JetControls jet)
     {
@@ -265,6 +321,24 @@ public static class Scenes
         Set(drop, "scaling", 1);
         Set(drop, "dropItemPoolerName", "Item Pooler");
         Enemies();
+        Objectives();
+    }
+
+    /// <summary>The towers under the objective manager, the boss they guard, and the briefing.</summary>
+    static void Objectives()
+    {
+        Radio(new Vector3(0, 100, 150), Message(("Destroy the @btowers@b.", 1)), "Destroy the towers");
+        GameObject manager = Make("Objectives");
+        foreach (Vector3 tower in new[] { new Vector3(-400, 100, 900), new Vector3(400, 100, 900), new Vector3(0, 100, 1300) })
+            Target("Tower", tower, 20).transform.SetParent(manager.transform);
+        TestShootable boss = Target("Boss", new Vector3(0, 150, 1500), 30, EnemyType.bossPoint);
+        Set(boss, "maxHealth", 50);
+        boss.gameObject.SetActive(false);
+        LevelObjectiveManager objectives = manager.AddComponent<LevelObjectiveManager>();
+        Set(objectives, "boss", boss.gameObject);
+        Set(objectives, "radio", UnityEngine.Object.FindObjectOfType<HUDRadio>());
+        Set(objectives, "allObjectivesDestroyedMessage", Message(("All towers down.[0.5] The @bboss@b is exposed!", 1)));
+        Set(objectives, "onMessageFinished", ShowObjective("Destroy the boss"));
     }
 
     /// <summary>An enemy shot on the enemy shot layer, sent along its facing.</summary>
@@ -346,7 +420,7 @@ public static class Scenes
     }
 
     /// <summary>The HUD on a 1920x1080 canvas, with every field it reads.</summary>
-    static HUD Hud()
+    static HUD Hud(bool fadeIn)
     {
         RectTransform screen = Ui("Canvas", null, 0, 0, 1920, 1080, typeof(Canvas));
         // The caution tape is made first, so that it has started when the HUD reads its colour.
@@ -395,6 +469,23 @@ public static class Scenes
         Set(hud, "targetInfoAnim", targetInfo.GetComponent<Animator>());
 
         Text("Jet Readout", canvas, 700, 400).gameObject.AddComponent<JetReadout>();
+
+        RectTransform objective = Ui("Objective", canvas, 0, 480, 600, 60, typeof(Animator));
+        Set(objective.gameObject.AddComponent<ObjectiveDisplay>(), "text", Text("Objective Text", objective, 0, 0));
+        RectTransform signalLost = Ui("Signal Lost", canvas, 0, 200, 400, 60, typeof(Image));
+        Text("Signal Lost Text", signalLost, 0, 0).text = "SIGNAL LOST";
+        FlashingGraphic flashing = signalLost.gameObject.AddComponent<FlashingGraphic>();
+        Set(flashing, "color1", Color.red);
+        Set(flashing, "color2", Color.clear);
+        Set(flashing, "flashTime", 0.5f);
+        Set(flashing, "transitionCurve", Curve(0, 0, 1, 1));
+        Set(flashing, "playOnAwake", true);
+        flashing.enabled = false;
+        signalLost.gameObject.SetActive(false);
+
+        RectTransform fader = Ui("Fader", screen, 0, 0, 1920, 1080);
+        Ui("Black", fader, 0, 0, 1920, 1080, typeof(Image)).GetComponent<Image>().color = Color.black;
+        Set(fader.gameObject.AddComponent<Fader>(), "fadeOnStart", fadeIn ? 0 : 1);
         return hud;
     }
 

@@ -45,8 +45,8 @@ public class CombatTests : TestBase
         JetControls jet = Level();
         Run(1.1f);
         Assert.Equal(GunLockStatus.LockedOn, jet.MainGunStatus);
-        Host.Input("Yaw", 1);
-        Run(1.5f);
+        Host.Input("Pitch", -1);
+        Run(1);
         Assert.Equal(GunLockStatus.NoTarget, jet.MainGunStatus);
     }
 
