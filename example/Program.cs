@@ -4,6 +4,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
 /// The start: does the host's part. Registers the scenes, loads the first, then reads commands,
@@ -56,6 +57,9 @@ public static class Program
             case "status":
                 Status();
                 return;
+            case "ui":
+                Widget(line.Substring(2).Trim());
+                return;
         }
         // An input action, with a number at the end as its value (1 without one).
         float value = 1;
@@ -66,6 +70,36 @@ public static class Program
         }
         if (!Host.Input(string.Join(" ", words), value))
             Console.WriteLine("? no action '" + string.Join(" ", words) + "' in the current action map");
+    }
+
+    /// <summary>Sets a widget's value or clicks a button, as a player would: "name [value]".</summary>
+    static void Widget(string text)
+    {
+        GameObject target = GameObject.Find(text);
+        string value = null;
+        int space = text.LastIndexOf(' ');
+        if (target == null && space > 0)
+        {
+            target = GameObject.Find(text.Substring(0, space));
+            value = text.Substring(space + 1);
+        }
+        if (target == null)
+            throw new ArgumentException("no active object '" + text + "'");
+        if (target.GetComponent<Slider>() is Slider slider)
+            slider.value = Number(value);
+        else if (target.GetComponent<Toggle>() is Toggle toggle)
+            toggle.isOn = value == null ? !toggle.isOn : Number(value) != 0;
+        else if (target.GetComponent<Dropdown>() is Dropdown dropdown)
+            dropdown.value = (int)Number(value);
+        else if (target.GetComponent<InputField>() is InputField field)
+        {
+            field.text = value;
+            field.onEndEdit.Invoke(value);
+        }
+        else if (target.GetComponent<Button>() is Button button)
+            button.onClick.Invoke();
+        else
+            throw new ArgumentException("'" + target.name + "' is no widget");
     }
 
     /// <summary>What the player sees.</summary>

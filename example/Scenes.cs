@@ -5,6 +5,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using UnityEngine.VFX;
@@ -22,6 +23,7 @@ public static class Scenes
     {
         Host.AddScene("Tutorial", () => Tutorial(Flight(false)));
         Host.AddScene("Level", () => Level(Flight(true)));
+        Host.AddScene("Options Scene", Options);
         // The project's layers: 2 triggers and cells (ignored by rays), 6 the jet, 7 its missiles,
         // 8 enemy shots, 9 enemies; the collision matrix keeps shots off their own side and out of
         // the triggers.
@@ -125,6 +127,7 @@ public static class Scenes
         input.AddComponent<InputManager>();
         input.GetComponent<PlayerInput>().actions = controls;
 
+        Make("EventSystem", null, typeof(EventSystem));
         GameObject ground = Make("Ground", null, typeof(Terrain), typeof(TerrainCollider));
 
         GameObject jetObject = Make("Jet", null, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(PositionUpdater));
@@ -417,6 +420,71 @@ public static class Scenes
         Set(testTurret, "projectile", missile);
         Set(testTurret, "fireInterval", 5f);
         Set(testTurret, "firePosition", Make("Fire Position", launcher.transform).transform);
+    }
+
+    static Slider Slider(string name, Transform parent, float y, float min, float max, UnityAction<float> changed)
+    {
+        Slider slider = Ui(name, parent, 0, y, 400, 40).gameObject.AddComponent<Slider>();
+        slider.minValue = min;
+        slider.maxValue = max;
+        slider.onValueChanged.AddListener(changed);
+        return slider;
+    }
+
+    static Toggle Toggle(string name, Transform parent, float y, UnityAction<bool> changed)
+    {
+        Toggle toggle = Ui(name, parent, 0, y, 40, 40).gameObject.AddComponent<Toggle>();
+        toggle.onValueChanged.AddListener(changed);
+        return toggle;
+    }
+
+    static Button Button(string name, Transform parent, float y, UnityAction clicked)
+    {
+        Button button = Ui(name, parent, 0, y, 300, 60, typeof(Image)).gameObject.AddComponent<Button>();
+        button.onClick.AddListener(clicked);
+        return button;
+    }
+
+    /// <summary>The game's menu, loaded beside a level: settings and controls, with its own event system.</summary>
+    static void Options()
+    {
+        RectTransform canvas = Ui("Options Canvas", null, 0, 0, 1920, 1080, typeof(Canvas));
+        EventSystem eventSystem = Make("Options Event System", null, typeof(EventSystem)).GetComponent<EventSystem>();
+        eventSystem.enabled = false;
+        SettingsMenu menu = canvas.gameObject.AddComponent<SettingsMenu>();
+        RebindMenuController rebind = canvas.gameObject.AddComponent<RebindMenuController>();
+        Set(menu, "eventSystem", eventSystem);
+        Set(menu, "rebindMenu", rebind);
+        menu.audioMixer = new UnityEngine.Audio.AudioMixer();
+
+        RectTransform settings = Ui("Settings Menu", canvas, 0, 0, 800, 600);
+        Set(menu, "settingsMenu", settings.gameObject);
+        menu.volumeSlider = Slider("Volume", settings, 200, -80, 0, menu.SetVolume);
+        menu.fovSlider = Slider("FOV", settings, 100, 90, 140, value => menu.SetFov(value));
+        menu.fovText = Ui("FOV Field", settings, 300, 100, 100, 40).gameObject.AddComponent<InputField>();
+        menu.fovText.onEndEdit.AddListener(text => menu.SetFov(text));
+        menu.fullscreenToggle = Toggle("Fullscreen", settings, 0, menu.SetFullScreen);
+        menu.resolutionDropdown = Ui("Resolution", settings, 0, -100, 400, 40).gameObject.AddComponent<Dropdown>();
+        menu.resolutionDropdown.onValueChanged.AddListener(menu.SetResolution);
+        settings.gameObject.SetActive(false);
+
+        RectTransform controls = Ui("Controls Menu", canvas, 0, 0, 800, 600);
+        Set(rebind, "controlMenu", controls.gameObject);
+        Dropdown schemes = Ui("Control Scheme", controls, 0, 250, 400, 40).gameObject.AddComponent<Dropdown>();
+        schemes.AddOptions(new List<string> { "Keyboard", "Keyboard & Mouse", "Gamepad", "Stick" });
+        schemes.onValueChanged.AddListener(index => rebind.OnSchemeChanged());
+        Set(rebind, "schemeDropdown", schemes);
+        Set(rebind, "rebindMenus", schemes.options.Select(o => new SchemeRebindMenu { schemeName = o.text, menu = Ui(o.text + " Bindings", controls, 0, 150).gameObject }).ToArray());
+        Set(rebind, "invertMouseX", Toggle("Invert X", controls, 50, on => rebind.OnToggleInvertMouseX()));
+        Set(rebind, "invertMouseY", Toggle("Invert Y", controls, 0, on => rebind.OnToggleInvertMouseY()));
+        Set(rebind, "hoverSensitivitySlider", Slider("Hover Sensitivity", controls, -50, 1, 50, value => rebind.OnHoverMouseSensitivityChange()));
+        Set(rebind, "toggleBoost", Toggle("Toggle Boost", controls, -100, on => rebind.OnToggleToggleBoost()));
+        Set(rebind, "toggleBrake", Toggle("Toggle Brake", controls, -150, on => rebind.OnToggleToggleBrake()));
+        controls.gameObject.SetActive(false);
+
+        Button("Exit", canvas, -300, menu.ExitMenu);
+        Button("Settings", canvas, -380, menu.OnToggle);
+        Button("Controls", canvas, -460, rebind.OnToggle);
     }
 
     /// <summary>The HUD on a 1920x1080 canvas, with every field it reads.</summary>
