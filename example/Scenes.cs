@@ -21,12 +21,14 @@ public static class Scenes
 
     public static void Register()
     {
-        Host.AddScene("Tutorial", () => Tutorial(Flight(false)));
-        Host.AddScene("Level", () => Level(Flight(true)));
+        Host.AddScene("Tutorial", () => Tutorial(Flight(false, typeof(PostionUpdater))));
+        Host.AddScene("Level", () => Level(Flight(true, typeof(PositionUpdater))));
         Host.AddScene("Options Scene", Options);
         // The project's layers: 2 triggers and cells (ignored by rays), 6 the jet, 7 its missiles,
-        // 8 enemy shots, 9 enemies; the collision matrix keeps shots off their own side and out of
-        // the triggers.
+        // 8 enemy shots, 9 enemies, 10 the wingtips; the collision matrix keeps shots off their own
+        // side and out of the triggers, and the wingtips on the ground.
+        foreach (int layer in new[] { IgnoreRaycastLayer, PlayerShotLayer, EnemyShotLayer })
+            Physics.IgnoreLayerCollision(WingtipLayer, layer);
         Physics.IgnoreLayerCollision(PlayerShotLayer, IgnoreRaycastLayer);
         Physics.IgnoreLayerCollision(EnemyShotLayer, IgnoreRaycastLayer);
         Physics.IgnoreLayerCollision(PlayerLayer, PlayerShotLayer);
@@ -35,7 +37,7 @@ public static class Scenes
         Physics.IgnoreLayerCollision(EnemyShotLayer, EnemyShotLayer);
     }
 
-    const int IgnoreRaycastLayer = 2, PlayerLayer = 6, PlayerShotLayer = 7, EnemyShotLayer = 8, EnemyLayer = 9;
+    const int IgnoreRaycastLayer = 2, PlayerLayer = 6, PlayerShotLayer = 7, EnemyShotLayer = 8, EnemyLayer = 9, WingtipLayer = 10;
 
     // ---- small builders ----
 
@@ -118,7 +120,8 @@ public static class Scenes
     // ---- the scenes ----
 
     /// <summary>What flying and the HUD need: input, camera, jet, explosion, HUD and ground.</summary>
-    static JetControls Flight(bool fadeIn)
+    /// <summary>The scenes' designers used either of the two position updaters on the jet.</summary>
+    static JetControls Flight(bool fadeIn, Type positionUpdater)
     {
         prefabs = null;
         if (controls == null)
@@ -130,7 +133,7 @@ public static class Scenes
         Make("EventSystem", null, typeof(EventSystem));
         GameObject ground = Make("Ground", null, typeof(Terrain), typeof(TerrainCollider));
 
-        GameObject jetObject = Make("Jet", null, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(PositionUpdater));
+        GameObject jetObject = Make("Jet", null, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), positionUpdater);
         jetObject.tag = "Player";
         jetObject.layer = PlayerLayer;
         jetObject.transform.position = new Vector3(0, 100, 0);
@@ -148,7 +151,10 @@ public static class Scenes
         Set(follow, "screenShakeCurve", Curve(0, 1, 1, 0));
 
         GameObject explosion = Make("Explosion", null, typeof(VisualEffect));
-        Set(explosion.AddComponent<MultiSound>(), "clips", new[] { new AudioClip() });
+        MultiSound blast = explosion.AddComponent<MultiSound>();
+        Set(blast, "clips", Many(i => new AudioClip { name = "Blast " + i }, 3));
+        Set(blast, "pitchRandomizeMin", 0.8f);
+        Set(blast, "pitchRandomizeMax", 1.2f);
         explosion.AddComponent<Explosion>();
 
         GameObject missile = Prefab("Missile", typeof(Rigidbody), typeof(SphereCollider), typeof(Missile));
@@ -233,6 +239,27 @@ public static class Scenes
         Set(jet, "yawRudders", Many(i => Make("Yaw Rudder", graphics.transform).transform, 2));
         Set(jet, "rollRudders", Many(i => Make("Roll Rudder", graphics.transform).transform, 2));
         Set(jet, "engineFlaps", Many(i => Make("Engine Flap", graphics.transform).transform, 2));
+        // Wingtips raise dust near the ground; markers keep the jet's level heading and the point
+        // ahead of it opposite the camera.
+        foreach (float side in new[] { -8f, 8f })
+        {
+            GameObject wingtip = Make(side < 0 ? "Left Wingtip" : "Right Wingtip", jetObject.transform, typeof(SphereCollider));
+            wingtip.layer = WingtipLayer;
+            wingtip.transform.localPosition = new Vector3(side, 0, 0);
+            wingtip.GetComponent<SphereCollider>().isTrigger = true;
+            wingtip.GetComponent<SphereCollider>().radius = 15;
+            Set(wingtip.AddComponent<WingtipTrigger>(), "particles", Make("Dust", wingtip.transform).AddComponent<ParticleSystem>());
+        }
+        RotationMatcher heading = Make("Heading Marker", graphics.transform).AddComponent<RotationMatcher>();
+        Set(heading, "transformToMatch", jetObject.transform);
+        Set(heading, "matchY", false);
+        MaintainPositionOpposite lead = Make("Lead Marker").AddComponent<MaintainPositionOpposite>();
+        Set(lead, "oppositePosition", camera.transform);
+        Set(lead, "pivot", jetObject.transform);
+        Set(lead, "distance", 50f);
+        Set(lead, "x", true);
+        Set(lead, "y", true);
+        Set(lead, "z", true);
         return jet;
     }
 
@@ -537,6 +564,11 @@ public static class Scenes
         Set(hud, "targetInfoAnim", targetInfo.GetComponent<Animator>());
 
         Text("Jet Readout", canvas, 700, 400).gameObject.AddComponent<JetReadout>();
+        OldReticle(canvas);
+        RectTransform balance = Ui("Balance Meter", canvas, 0, -500, 400, 20);
+        DoubleSidedMeter meter = balance.gameObject.AddComponent<DoubleSidedMeter>();
+        Set(meter, "leftMeter", Ui("Left", balance, 0, 0, 200, 20, typeof(Image)));
+        Set(meter, "rightMeter", Ui("Right", balance, 0, 0, 200, 20, typeof(Image)));
 
         RectTransform objective = Ui("Objective", canvas, 0, 480, 600, 60, typeof(Animator));
         Set(objective.gameObject.AddComponent<ObjectiveDisplay>(), "text", Text("Objective Text", objective, 0, 0));
@@ -555,6 +587,27 @@ public static class Scenes
         Ui("Black", fader, 0, 0, 1920, 1080, typeof(Image)).GetComponent<Image>().color = Color.black;
         Set(fader.gameObject.AddComponent<Fader>(), "fadeOnStart", fadeIn ? 0 : 1);
         return hud;
+    }
+
+    /// <summary>The other gun reticle: sprites and colours a lock status, sliders and a status text.</summary>
+    static MainReticleOld OldReticle(Transform canvas)
+    {
+        RectTransform root = Ui("Old Reticle", canvas, 0, 0, 80, 80, typeof(Image));
+        MainReticleOld reticle = root.gameObject.AddComponent<MainReticleOld>();
+        Sprite[] sprites = Sprites(4);
+        Set(reticle, "noTargetSprite", sprites[0]);
+        Set(reticle, "noTargetColor", Color.white);
+        Set(reticle, "targetSprite", sprites[1]);
+        Set(reticle, "targetColor", Color.yellow);
+        Set(reticle, "lockedSprite", sprites[2]);
+        Set(reticle, "lockedColor", Color.red);
+        Set(reticle, "missileTargetingSprite", sprites[3]);
+        Set(reticle, "missileTargetingColor", Color.blue);
+        Set(reticle, "reticleDot", Ui("Old Dot", root, 0, 0, 6, 6, typeof(Image)).GetComponent<Image>());
+        foreach (string slider in new[] { "lockOnSlider", "overheatSlider", "enemyHealthSlider" })
+            Set(reticle, slider, Ui(slider, root, 0, -50, 80, 10).gameObject.AddComponent<Slider>());
+        Text("Old Reticle Status", root, 60, 0);
+        return reticle;
     }
 
     static BlipMeter Meter(string name, Transform parent, float x, float y)

@@ -111,16 +111,17 @@ public class CombatTests : TestBase
         Assert.InRange(jet.ShieldHealth, 90, 91);
 
         // Within the grace time after a crash a shot costs nothing; after it, its damage.
-        GameObject shot = new GameObject("Shot", typeof(SphereCollider));
-        shot.GetComponent<SphereCollider>().isTrigger = true;
-        EnemyProjectile projectile = shot.AddComponent<EnemyProjectile>();
-        shot.GetComponent<Rigidbody>().useGravity = false;
-        Run(1);
+        Pooler shots = GameObject.Find("Turret Projectile Pooler").GetComponent<Pooler>();
+        GameObject shot = shots.Get();
         shot.transform.position = jet.transform.position;
-        shot.SetActive(true);
         Run(0.05f);
-        Assert.InRange(jet.ShieldHealth, 91 - projectile.Damage, 92 - projectile.Damage);
         Assert.False(shot.activeSelf);
+        Assert.InRange(jet.ShieldHealth, 90, 91);
+        Run(1);
+        shot = shots.Get();
+        shot.transform.position = jet.transform.position;
+        Run(0.05f);
+        Assert.InRange(jet.ShieldHealth, 91 - shot.GetComponent<EnemyProjectile>().Damage, 92 - shot.GetComponent<EnemyProjectile>().Damage);
 
         jet.transform.position = new Vector3(0, 100, -150);
         Run(0.05f);
