@@ -16,6 +16,8 @@ public static class Program
     {
         Scenes.Register();
         SceneManager.LoadScene("Tutorial");
+        // The first frame is shown before the player can act.
+        Host.Frame(1 / 60f);
         string line;
         while (!Host.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
