@@ -40,17 +40,17 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return Host.Clone(original, null, false, null);
+            return Host.Clone(original, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return Host.Clone(original, parent, false, null);
+            return Host.Clone(original, parent, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Host.Clone(original, null, false, (position, rotation));
+            return Host.Clone(original, null, (position, rotation));
         }
 
         /// <summary>Destroys the object at the end of the frame.</summary>
