@@ -128,7 +128,8 @@ public class FollowCam : MonoBehaviour
 		// rather than the jet's exact facing.
 		transform.position = Vector3.Lerp(transform.position, targetTransform.position + -targetTransform.forward * distance + transform.rotation * posOffset, Time.deltaTime * spd);
 
-		// The field of view eases toward a value read from the curve by the target's speed.
-		cam.fieldOfView = Mathf.Lerp(cam.fieldOfView, fovCurve.Evaluate(target.Velocity.magnitude), Time.deltaTime*2);
+		// The field of view eases toward a value read from the curve by the target's speed, shifted
+		// by the FOV setting's difference from its default of 90.
+		cam.fieldOfView = Mathf.Lerp(cam.fieldOfView, fovCurve.Evaluate(target.Velocity.magnitude) + Singleton<PlayerSettings>.Instance.FOV - 90, Time.deltaTime*2);
 	}
 }

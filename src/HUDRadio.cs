@@ -51,7 +51,7 @@ public class HUDRadio : MonoBehaviour
 
         // Several steps can run in one frame when frames are longer than charPrintTime, e.g. a
         // 0.05 s frame at 0.01 s runs about five steps.
-        while (charTimer > charPrintTime)
+        while (charTimer > charPrintTime && anim.GetBool("IsOpen"))
         {
             if (clearQueued)
             {

@@ -27,8 +27,10 @@ public class MeshCombiner : MonoBehaviour
         transform.GetComponent<MeshFilter>().mesh.indexFormat = use32BitIndices ? IndexFormat.UInt32 : IndexFormat.UInt16;
         transform.GetComponent<MeshFilter>().mesh.CombineMeshes(combine);
         transform.gameObject.SetActive(true);
-        // Combined vertices are already in world space, so the object is moved to the origin to
-        // avoid offsetting them twice.
+        // Combined vertices are already in world space, so the object is moved to the origin and
+        // its rotation and scale reset to avoid applying them twice.
         transform.position = Vector3.zero;
+        transform.rotation = Quaternion.identity;
+        transform.localScale = Vector3.one;
     }
 }

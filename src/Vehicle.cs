@@ -66,9 +66,9 @@ public class Vehicle : MonoBehaviour
 
 
 
-        // This is a difference in yaw only, in degrees from 0 to 360. Wrap-around is not handled,
-        // so 350 to 10 reads as -340 and is clamped to a full left turn.
-        float turnAmount = targetRotation.eulerAngles.y - transform.rotation.eulerAngles.y; 
+        // This is a difference in yaw only, the shortest signed angle in degrees, so 350 to 10
+        // reads as 20.
+        float turnAmount = Mathf.DeltaAngle(transform.rotation.eulerAngles.y, targetRotation.eulerAngles.y); 
         if (turnAmount > maxTurnSpeed)
         {
             // maxTurnSpeed is applied per frame, not per second, so the turn rate depends on frame

@@ -37,6 +37,8 @@ public class CombatTests : TestBase
         Host.Input("Shoot", 0);
         Run(0.1f);
         Assert.Equal(GunLockStatus.NoTarget, jet.MainGunStatus);
+        target.gameObject.SetActive(true);
+        Assert.Equal(5, target.Health);
     }
 
     [Fact]

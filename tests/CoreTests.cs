@@ -168,10 +168,11 @@ public class CoreTests : TestBase
         {
             parent = new GameObject("Combined");
             parent.transform.position = new Vector3(10, 0, 0);
+            parent.transform.rotation = Quaternion.Euler(0, 90, 0);
             parent.AddComponent<MeshCombiner>();
             child = new GameObject("Part");
             child.transform.SetParent(parent.transform);
-            child.transform.localPosition = new Vector3(0, 3, 0);
+            child.transform.localPosition = new Vector3(0, 3, 5);
             child.AddComponent<MeshFilter>().mesh = MeshGenerator.Cube();
         });
         Run(0.05f);
@@ -179,7 +180,7 @@ public class CoreTests : TestBase
         Mesh combined = parent.GetComponent<MeshFilter>().mesh;
         Assert.Equal(8, combined.vertices.Length);
         Assert.Equal(36, combined.triangles.Length);
-        Assert.Contains(new Vector3(10.5f, 3.5f, 0.5f), combined.vertices);
+        Assert.Contains(combined.vertices, v => Vector3.Distance(parent.transform.TransformPoint(v), new Vector3(15.5f, 3.5f, 0.5f)) < 0.001f);
         Assert.Equal(Vector3.zero, parent.transform.position);
         Assert.True(parent.activeSelf);
         Assert.False(child.activeSelf);

@@ -143,9 +143,15 @@ public class EnemyTests : TestBase
     [Fact]
     public void SteeringSeeksAndWandersAndVehiclesTurnAtMostTheirTurnSpeed()
     {
-        Seeker seeker = null;
+        Seeker seeker = null, turned = null;
         Build(() =>
         {
+            turned = new GameObject("Turned").AddComponent<Seeker>();
+            Host.Set(turned, "maxTurnSpeed", 2f);
+            Host.Set(turned, "maxAccel", 20f);
+            Host.Set(turned, "maxSpeed", 10f);
+            turned.transform.eulerAngles = new Vector3(0, 350, 0);
+            turned.goal = Quaternion.Euler(0, 10, 0) * Vector3.forward * 100;
             seeker = new GameObject("Seeker").AddComponent<Seeker>();
             Host.Set(seeker, "maxTurnSpeed", 2f);
             Host.Set(seeker, "maxAccel", 20f);
@@ -156,6 +162,7 @@ public class EnemyTests : TestBase
 
         Run(0.1f);
         Assert.InRange(seeker.transform.eulerAngles.y, 11, 13);
+        Assert.InRange(Mathf.DeltaAngle(0, turned.transform.eulerAngles.y), 1, 3);
         Run(2);
         Assert.Equal(90, seeker.transform.eulerAngles.y, 1);
         Assert.True(seeker.transform.position.x > 5);

@@ -34,6 +34,7 @@ public class FlowTests : TestBase
         Assert.Equal("", FlightTests.TextOf("Objective Text"));
         Run(1.2f);
         Assert.False(Radio().GetBool("IsOpen"));
+        Assert.Equal("", FlightTests.TextOf("Radio Text"));
         Assert.Equal("Fly through the gate", FlightTests.TextOf("Objective Text"));
 
         jet.transform.position = trigger.transform.position + Vector3.forward * 30;
@@ -41,6 +42,10 @@ public class FlowTests : TestBase
         jet.transform.position = trigger.transform.position;
         Run(0.1f);
         Assert.False(Radio().GetBool("IsOpen"));
+
+        Radio().GetComponent<HUDRadio>().ShowRadio(Get<RadioMessage>(trigger, "message"), new UnityEvent());
+        Run(0.05f);
+        Assert.StartsWith("<b>Co", FlightTests.TextOf("Radio Text"));
     }
 
     [Fact]

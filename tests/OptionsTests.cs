@@ -63,6 +63,8 @@ public class OptionsTests : TestBase
     public void SettingsAreAppliedSavedAndShownAgainOnTheNextRun()
     {
         FlightTests.Play("Level");
+        Run(2);
+        float fieldOfView = Camera.main.fieldOfView;
         Pause();
         Assert.Equal(1920, PlayerPrefs.GetInt("Width"));
         Click("Settings");
@@ -94,6 +96,9 @@ public class OptionsTests : TestBase
         Assert.Equal(140, Widget<Slider>("FOV").value);
         Assert.Equal(1280, Screen.width);
         Assert.Equal(0, Widget<Dropdown>("Resolution").value);
+        Host.Input("Back");
+        Run(2);
+        Assert.True(Camera.main.fieldOfView > fieldOfView + 40);
     }
 
     [Fact]
