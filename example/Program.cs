@@ -25,7 +25,7 @@ public static class Program
             {
                 Run(line.Trim());
             }
-            catch (Exception e) when (e is FormatException || e is ArgumentException)
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
             {
                 Console.WriteLine("? " + e.Message);
             }
@@ -55,6 +55,9 @@ public static class Program
                 return;
             case "mouse":
                 Host.MouseDelta(Number(words[1]), Number(words[2]));
+                return;
+            case "connect":
+                Host.Connect(words[1]);
                 return;
             case "status":
                 Status();

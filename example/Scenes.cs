@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -163,11 +164,6 @@ public static class Scenes
         missile.GetComponent<SphereCollider>().isTrigger = true;
 
         HUD hud = Hud(fadeIn);
-        // When the jet goes, the HUD's "signal lost" sign shows and flashes.
-        FlashingGraphic signalLost = hud.transform.parent.GetComponentsInChildren<FlashingGraphic>(true).First(f => f.name == "Signal Lost");
-        OnDestoryEnable onLost = jetObject.AddComponent<OnDestoryEnable>();
-        Set(onLost, "toBeEnabled", new List<MonoBehaviour> { signalLost });
-        Set(onLost, "objectToBeEnabled", new List<GameObject> { signalLost.gameObject });
 
         // Thrust and lift
         Set(jet, "maxThrust", 100f);
@@ -239,6 +235,25 @@ public static class Scenes
         Set(jet, "yawRudders", Many(i => Make("Yaw Rudder", graphics.transform).transform, 2));
         Set(jet, "rollRudders", Many(i => Make("Roll Rudder", graphics.transform).transform, 2));
         Set(jet, "engineFlaps", Many(i => Make("Engine Flap", graphics.transform).transform, 2));
+        // One stabilizer, turned with the steering while braking (default angle zero), and its effect
+        Type stabilizerType = typeof(JetControls).GetNestedType("StabilizerStates", BindingFlags.NonPublic);
+        object stabilizer = Activator.CreateInstance(stabilizerType);
+        Set(stabilizer, "stabilizer", Make("Stabilizer", graphics.transform).transform);
+        Set(stabilizer, "pitchUpAngle", new Vector3(-20, 0, 0));
+        Set(stabilizer, "pitchDownAngle", new Vector3(20, 0, 0));
+        Set(stabilizer, "yawLeftAngle", new Vector3(0, -20, 0));
+        Set(stabilizer, "yawRightAngle", new Vector3(0, 20, 0));
+        Set(stabilizer, "rollLeftAngle", new Vector3(0, 0, 20));
+        Set(stabilizer, "rollRightAngle", new Vector3(0, 0, -20));
+        Array stabilizers = Array.CreateInstance(stabilizerType, 1);
+        stabilizers.SetValue(stabilizer, 0);
+        Set(jet, "stabilizers", stabilizers);
+        Set(jet, "stabilizerEffects", new[] { Make("Stabilizer Effect", graphics.transform).AddComponent<VisualEffect>() });
+        // When the jet dies its graphics go, and the HUD's "signal lost" sign shows and flashes.
+        FlashingGraphic signalLost = hud.transform.parent.GetComponentsInChildren<FlashingGraphic>(true).First(f => f.name == "Signal Lost");
+        OnDestoryEnable onLost = graphics.AddComponent<OnDestoryEnable>();
+        Set(onLost, "toBeEnabled", new List<MonoBehaviour> { signalLost });
+        Set(onLost, "objectToBeEnabled", new List<GameObject> { signalLost.gameObject });
         // Wingtips raise dust near the ground; markers keep the jet's level heading and the point
         // ahead of it opposite the camera.
         foreach (float side in new[] { -8f, 8f })

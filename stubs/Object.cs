@@ -53,12 +53,6 @@ namespace UnityEngine
             return Host.Clone(original, null, (position, rotation));
         }
 
-        /// <summary>Destroys the object at the end of the frame.</summary>
-        public static void Destroy(Object obj)
-        {
-            Host.QueueDestroy(obj);
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             Host.DestroyNow(obj);
@@ -119,7 +113,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
@@ -148,11 +141,6 @@ namespace UnityEngine
             active = value;
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -176,11 +164,6 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             return components.FirstOrDefault(type.IsInstanceOfType);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return components.OfType<T>().ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -231,24 +214,9 @@ namespace UnityEngine
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
-        public bool CompareTag(string tag)
-        {
-            return owner.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return owner.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return owner.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return owner.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

@@ -32,7 +32,6 @@ namespace UnityEngine
         Vector3 torque;
 
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {

@@ -1,6 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.VFX;
 using Xunit;
 
 /// <summary>Flying the jet and its HUD, in the example's scenes, with the player's input.</summary>
@@ -90,6 +91,7 @@ public class FlightTests : TestBase
             Host.Frame(1 / 60f);
         }
         Assert.True(jet.transform.forward.x > 0.1f);
+        Assert.True(GameObject.Find("Stabilizer").transform.localEulerAngles.y > 10 && GameObject.Find("Stabilizer Effect").GetComponent<VisualEffect>().GetFloat("Rate") == 1);
 
         InputManager.Instance.SetInvertMouseX(true);
         Vector3 before = jet.transform.forward;

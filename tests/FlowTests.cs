@@ -124,18 +124,18 @@ public class FlowTests : TestBase
     }
 
     [Fact]
-    public void TheJetGoingEnablesItsListedScriptsAndObjectsAndQuitSavesThePrefs()
+    public void TheSignalLostSignFlashesFromTheJetsDeathUntilTheRespawnAndQuitAsksTheHostToQuit()
     {
         JetControls jet = FlightTests.Play("Level");
         Assert.Null(GameObject.Find("Signal Lost"));
-        jet.gameObject.SetActive(false);
-        GameObject signalLost = GameObject.Find("Signal Lost");
-        Assert.True(signalLost.GetComponent<FlashingGraphic>().enabled);
+        jet.TakeDamage(100);
+        Assert.True(jet.Dead);
+        Assert.True(GameObject.Find("Signal Lost").GetComponent<FlashingGraphic>().enabled);
+        Run(3.1f);
+        Assert.False(Object.FindObjectOfType<JetControls>().Dead);
+        Assert.Null(GameObject.Find("Signal Lost"));
 
-        PlayerPrefs.SetInt("marker", 7);
         Object.FindObjectOfType<SceneLoader>().QuitGame();
         Assert.True(Host.quitRequested);
-        Host.Reset();
-        Assert.Equal(7, PlayerPrefs.GetInt("marker"));
     }
 }

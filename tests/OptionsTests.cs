@@ -140,5 +140,13 @@ public class OptionsTests : TestBase
         Assert.True(InputManager.Instance.ToggleBoost);
         Assert.True(InputManager.Instance.InvertY);
         Assert.Equal("Keyboard & Mouse", InputManager.Instance.CurrentControlScheme);
+
+        Host.Connect("stick");
+        Pause();
+        Click("Controls");
+        Widget<Dropdown>("Control Scheme").value = 3;
+        Assert.Equal("Stick", InputManager.Instance.CurrentControlScheme);
+        Click("Controls");
+        Assert.Equal("Stick", PlayerPrefs.GetString("controlScheme"));
     }
 }
