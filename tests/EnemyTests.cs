@@ -107,6 +107,7 @@ public class EnemyTests : TestBase
         // Losing the lock mid-burst starts the cooldown at once.
         for (int i = 0; i < 400 && !(Get<bool>(turret, "isLockedOn") && !Get<bool>(turret, "burstOnCoolDown")); i++)
             Host.Frame(1 / 60f);
+        Assert.True(Get<bool>(turret, "isLockedOn") && !Get<bool>(turret, "burstOnCoolDown"));
         jet.transform.position += Vector3.left * 1000;
         Host.Frame(1 / 60f);
         Assert.False(Get<bool>(turret, "isLockedOn"));
@@ -124,8 +125,14 @@ public class EnemyTests : TestBase
         float distance = Vector3.Distance(missile.transform.position, jet.transform.position);
         Run(1);
         Assert.True(Vector3.Distance(missile.transform.position, jet.transform.position) < distance - 40);
-        Run(6);
+        // It goes out at the jet, not at the end of its lifetime or on the ground.
+        for (int i = 0; i < 360 && missile.gameObject.activeSelf; i++)
+        {
+            distance = Vector3.Distance(missile.transform.position, jet.transform.position);
+            Host.Frame(1 / 60f);
+        }
         Assert.False(missile.gameObject.activeSelf);
+        Assert.True(distance < 10);
     }
 
     /// <summary>A vehicle that seeks a point, as a game's vehicle would use the steering.</summary>
