@@ -121,7 +121,7 @@ public class FlashingGraphic : MonoBehaviour
         playing = true;
 
         //check if fading in or out
-        if (fade == FadeType.None || fade == FadeType.In)
+        if (fade == FadeType.Both || fade == FadeType.In)
         {
             firstPlayCycle = true;
             SetGraphicColor(hiddenColor);
@@ -144,8 +144,10 @@ public class FlashingGraphic : MonoBehaviour
         }
 
         playing = false;
+        // The ease to hiddenColor starts at the beginning of the curve.
+        timer = 0;
         //check if fading in or out
-        if (fade == FadeType.None || fade == FadeType.Out)
+        if (fade == FadeType.Both || fade == FadeType.Out)
         {
             // Fading out eases from whatever colour is currently shown; otherwise the graphics
             // snap straight to hiddenColor.

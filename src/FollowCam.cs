@@ -39,7 +39,7 @@ public class FollowCam : MonoBehaviour
 		transform.rotation = targetTransform.rotation;
 		// Snaps to the follow position at start, so the first frames do not lerp in from the
 		// camera's scene position.
-		transform.position = targetTransform.position + -targetTransform.forward * distance + normalOffset;
+		transform.position = targetTransform.position + -targetTransform.forward * distance + transform.rotation * normalOffset;
 	}
 
 	public void Shake(float time, float amount)
@@ -80,6 +80,10 @@ public class FollowCam : MonoBehaviour
 
 	void Update()
 	{
+		// Update removes the offset that LateUpdate added last frame, so the Slerp works on an
+		// unshaken rotation and the shake never builds up.
+		transform.eulerAngles -= shakeAngleAdd;
+
 		if (shakeTimer < shakeTime)
 		{
 			shakeTimer += Time.deltaTime;
@@ -87,10 +91,6 @@ public class FollowCam : MonoBehaviour
 			// Two sine waves at different rates keep the motion from looking periodic, and the
 			// curve shapes the strength over the shake's length.
 			shakeAngleAdd = (shakeVector * Mathf.Sin(Time.time * 60f) + shakeVector2 * Mathf.Sin(Time.time * 25f)) * screenShakeCurve.Evaluate(shakeTimer / shakeTime);
-
-			// Update removes the offset that LateUpdate adds, so the Slerp works on an unshaken
-			// rotation and the shake never builds up.
-			transform.eulerAngles -= shakeAngleAdd;
 		}
 		else
 		{

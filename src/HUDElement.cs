@@ -85,9 +85,9 @@ public class HUDElement : MonoBehaviour
         this.graphics = graphics.ToArray();
 
         mainImage = GetComponentInChildren<Image>();
-        // Throws if no Image exists anywhere below; an Image found first on a deeper object means
-        // this element has no main image.
-        if (mainImage.gameObject.GetComponent<HUDElement>() != this)
+        // No Image below, or one found first on a deeper object, means this element has no main
+        // image.
+        if (mainImage != null && mainImage.gameObject.GetComponent<HUDElement>() != this)
         {
             mainImage = null;   //this way, mainImage can be null to see if the HUDElement doesn't have a main image (unlike simply checking the GetComponent)
         }

@@ -391,7 +391,7 @@ public class JetControls : MonoBehaviour {
             case GunLockStatus.MissileTargeting:
                 // Stops adding missile targets once the meter could not pay for them. With a cost
                 // of 0.25 and a meter of 0.6, the third target is refused.
-                if (PotentialMissilesUsed * missileMeterCost >= MeterLevel) {
+                if ((PotentialMissilesUsed + 1) * missileMeterCost > MeterLevel) {
                     hud.DisplayWarning("MTS ERROR:\nMISSILE LOCKING MAXED OUT!");
                     break;
                 }

@@ -1,10 +1,13 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class LevelObjective : MonoBehaviour
 {
     void OnDisable()
     {
-        // Disabling for any reason, including scene teardown, counts as destroyed.
+        // Disabling counts as destroyed, except on scene teardown.
+        if (!SceneManager.GetActiveScene().isLoaded)
+            return;
         FindObjectOfType<LevelObjectiveManager>().OnObjectiveDestroyed(this);
     }
 

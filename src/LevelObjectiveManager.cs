@@ -49,7 +49,9 @@ public class LevelObjectiveManager : MonoBehaviour
         // objective does not count twice.
         objectives.Remove(objective);
 
-        if (objectives.Count == 0)
+        // After a reload with the towers already cleared, Start hides them and shows the boss
+        // without the message.
+        if (objectives.Count == 0 && !GameInfo.Instance.hasClearedTowers)
         {
             GameInfo.Instance.hasClearedTowers = true;
             radio.ShowRadio(allObjectivesDestroyedMessage, onMessageFinished);

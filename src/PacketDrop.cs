@@ -43,9 +43,8 @@ public class PacketDrop : MonoBehaviour
 	//finds the pooler of item drops
 	private void Awake()
 	{
-		// Find returns null when no object has this name, and then GetComponent throws before the
-		// null check below runs.
-		dropItemPooler = GameObject.Find(dropItemPoolerName).GetComponent<Pooler>();
+		// Find returns null when no object has this name; then there is no pooler either.
+		dropItemPooler = GameObject.Find(dropItemPoolerName) is GameObject pooler ? pooler.GetComponent<Pooler>() : null;
 		if (dropItemPooler == null)
 		{
 			enabled = false;
@@ -75,11 +74,12 @@ public class PacketDrop : MonoBehaviour
         //stochastic method
         if (Random.Range(1f, 100f) <= dropOdd || dropOdd > 100)
         {
-            if (dropItemPooler != null)
+            // Get returns null when the pool is used up and cannot expand.
+            if (dropItemPooler != null && dropItemPooler.Get() is GameObject drop)
 			{
                 // Places the drop 1 to 10 units from this object in a random direction, so several
                 // drops do not stack on one point.
-                dropItemPooler.Get().transform.position = gameObject.transform.position + Random.insideUnitSphere * Random.Range(1f, 10f);
+                drop.transform.position = gameObject.transform.position + Random.insideUnitSphere * Random.Range(1f, 10f);
 			}	     
         }
     }

@@ -24,9 +24,8 @@ public class RadioTrigger : MonoBehaviour
         if (other.tag == "Player")
         {
             FindObjectOfType<HUDRadio>().ShowRadio(message, onMessageFinished);
+            // The collider is disabled after the player's contact, so the trigger fires only once.
+            GetComponent<Collider>().enabled = false;
         }
-        // The collider is disabled after any contact, even one that is not the player, so the
-        // trigger fires only once.
-        GetComponent<Collider>().enabled = false;
     }
 }

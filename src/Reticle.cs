@@ -24,13 +24,13 @@ public class Reticle : HUDElement
     protected Vector2 GetCanvasPosition(Vector3 point)
     {
         var viewPos = cam.WorldToViewportPoint(point);
-        // A point behind the camera projects mirrored, so it is snapped to the nearest viewport
-        // corner to pin the marker to an edge instead.
+        // A point behind the camera projects mirrored, so it is snapped to the opposite viewport
+        // corner, the one nearest the point, to pin the marker to an edge instead.
         if (viewPos.z <= 0)
         {
             viewPos.z = 0;
-            viewPos.x = viewPos.x < 0.5f ? 0 : 1;
-            viewPos.y = viewPos.y < 0.5f ? 0 : 1;
+            viewPos.x = viewPos.x < 0.5f ? 1 : 0;
+            viewPos.y = viewPos.y < 0.5f ? 1 : 0;
         }
         // Viewport (0.75, 0.5) on a 1920x1080 canvas gives (1440, 540) minus (960, 540) = (480,
         // 0).

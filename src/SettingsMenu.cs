@@ -143,8 +143,9 @@ public class SettingsMenu : MonoBehaviour
     }
     public void SetFov(string f)
     {
-        // Set the fov from settings menu input field
-        float fFloat = float.Parse(f);
+        // Set the fov from settings menu input field; text that is no number keeps the current fov
+        if (!float.TryParse(f, out float fFloat))
+            fFloat = Singleton<PlayerSettings>.Instance.FOV;
         // Typed values are clamped to 90 through 140; 150 becomes 140.
         if (fFloat < 90)
             fFloat = 90;

@@ -27,7 +27,8 @@ public abstract class Singleton<T> : MonoBehaviour where T : Component
     }
     protected virtual void Awake()
     {
-        if (instance == null) 
+        // The Instance getter may have found this object before its Awake ran.
+        if (instance == null || instance == this) 
         {
             instance = this as T;
             DontDestroyOnLoad(gameObject);

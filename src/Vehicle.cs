@@ -69,15 +69,14 @@ public class Vehicle : MonoBehaviour
         // This is a difference in yaw only, the shortest signed angle in degrees, so 350 to 10
         // reads as 20.
         float turnAmount = Mathf.DeltaAngle(transform.rotation.eulerAngles.y, targetRotation.eulerAngles.y); 
-        if (turnAmount > maxTurnSpeed)
+        if (turnAmount > maxTurnSpeed * Time.deltaTime)
         {
-            // maxTurnSpeed is applied per frame, not per second, so the turn rate depends on frame
-            // rate.
-            turnAmount = maxTurnSpeed;
+            // maxTurnSpeed is in degrees per second, so the turn rate does not depend on frame rate.
+            turnAmount = maxTurnSpeed * Time.deltaTime;
         }
-        else if (turnAmount < -maxTurnSpeed)
+        else if (turnAmount < -maxTurnSpeed * Time.deltaTime)
         {
-            turnAmount = -maxTurnSpeed;
+            turnAmount = -maxTurnSpeed * Time.deltaTime;
         }
         Debug.Log(turnAmount);
         transform.rotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y + turnAmount, transform.eulerAngles.z);

@@ -12,10 +12,10 @@ public class WingtipTrigger : MonoBehaviour
         radius = GetComponent<SphereCollider>().radius;
     }
 
-    void Update()
+    void FixedUpdate()
     {
-        // OnTriggerStay runs during physics, before Update, so this flag is true here only if a
-        // trigger touched since the last frame; otherwise the dust stops.
+        // OnTriggerStay runs in each physics step, after FixedUpdate, so this flag is true here
+        // only if a trigger touched in the last step; otherwise the dust stops.
         if (!inCollider)
         {
             particles.Stop();
@@ -44,7 +44,8 @@ public class WingtipTrigger : MonoBehaviour
             // give dust.
             if (transform.InverseTransformPoint(p).y > 0f)
                 return;
-            Physics.Raycast(transform.position, p - transform.position, out var hit, radius);
+            if (!Physics.Raycast(transform.position, p - transform.position, out var hit, radius))
+                return;
             particles.transform.position = hit.point;
             particles.transform.up = Vector3.Lerp(hit.normal, -transform.forward, 0.2f);
         }

@@ -82,6 +82,13 @@ public class CombatTests : TestBase
         Assert.Equal(4, jet.PotentialMissilesUsed);
         Assert.Equal(4, Host.Find<MissileLockReticle>().Count);
         Assert.Equal("MTS ERROR:\nMISSILE LOCKING MAXED OUT!", FlightTests.TextOf("Warning"));
+        // A lock reticle of text alone, with no Image, is placed on its target as well.
+        GameObject text = new GameObject("Lock Text", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+        text.transform.SetParent(GameObject.Find("HUD").transform, false);
+        MissileLockReticle textReticle = text.AddComponent<MissileLockReticle>();
+        textReticle.SetTarget(targets[0].transform);
+        Assert.True(Vector3.Distance(Host.Find<MissileLockReticle>().First(r => r.Target == targets[0].transform).transform.localPosition, textReticle.transform.localPosition) < 0.1f);
+        Object.DestroyImmediate(text);
 
         Host.Input("Fire Missiles");
         Assert.Equal(0, jet.MeterLevel, 2);

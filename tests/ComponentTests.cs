@@ -26,6 +26,12 @@ public class ComponentTests : TestBase
         jet.transform.position = new Vector3(0, 10, 0);
         Steps(3);
         Assert.True(dust.isPlaying);
+        for (int i = 0; i < 6; i++)
+        {
+            Host.Frame(1 / 60f);
+            Assert.True(dust.isPlaying);
+        }
+        jet.transform.position = new Vector3(0, 10, 0);
         Assert.Equal(new Vector3(wingtip.position.x, 0, wingtip.position.z), dust.transform.position);
         Assert.True(Vector3.Angle(Vector3.Lerp(Vector3.up, -wingtip.forward, 0.2f), dust.transform.up) < 1);
 
@@ -94,13 +100,18 @@ public class ComponentTests : TestBase
         Host.Input("Shoot", 1);
         Run(1);
         Assert.Equal(Color.clear, icon.color);
-        Run(1.3f);
+        // Past the threshold it fades in from hidden, flashes, and fades out once under it again.
+        Run(1.2f);
+        Assert.InRange(icon.color.a, 0.1f, 0.9f);
+        Run(0.2f);
         Assert.Equal(1, icon.color.a);
         Color flashing = icon.color;
         Run(0.1f);
         Assert.NotEqual(flashing, icon.color);
         Host.Input("Shoot", 0);
         Run(0.5f);
+        Assert.InRange(icon.color.a, 0.1f, 0.9f);
+        Run(0.3f);
         Assert.Equal(Color.clear, icon.color);
     }
 

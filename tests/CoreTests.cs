@@ -105,6 +105,16 @@ public class CoreTests : TestBase
         GameInfo made = GameInfo.Instance;
         Assert.Equal("GAMEINFO", made.name);
         Assert.Same(made, GameInfo.Instance);
+
+        // Read before the scene's own instance has woken, that instance is kept.
+        Host.Reset();
+        Build(() =>
+        {
+            first = new GameObject("Info").AddComponent<GameInfo>();
+            Assert.Same(first, GameInfo.Instance);
+        });
+        Assert.True(first != null);
+        Assert.Same(first, GameInfo.Instance);
     }
 
     [Fact]

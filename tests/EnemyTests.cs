@@ -154,13 +154,13 @@ public class EnemyTests : TestBase
         Build(() =>
         {
             turned = new GameObject("Turned").AddComponent<Seeker>();
-            Host.Set(turned, "maxTurnSpeed", 2f);
+            Host.Set(turned, "maxTurnSpeed", 120f);
             Host.Set(turned, "maxAccel", 20f);
             Host.Set(turned, "maxSpeed", 10f);
             turned.transform.eulerAngles = new Vector3(0, 350, 0);
             turned.goal = Quaternion.Euler(0, 10, 0) * Vector3.forward * 100;
             seeker = new GameObject("Seeker").AddComponent<Seeker>();
-            Host.Set(seeker, "maxTurnSpeed", 2f);
+            Host.Set(seeker, "maxTurnSpeed", 120f);
             Host.Set(seeker, "maxAccel", 20f);
             Host.Set(seeker, "maxSpeed", 10f);
             seeker.goal = new Vector3(100, 0, 0);

@@ -18,7 +18,12 @@ public class FlowTests : TestBase
     {
         JetControls jet = FlightTests.Play("Tutorial");
         RadioTrigger trigger = Host.Find<RadioTrigger>().Single();
+        GameObject crate = new GameObject("Crate", typeof(Rigidbody), typeof(BoxCollider));
+        crate.GetComponent<Rigidbody>().useGravity = false;
+        crate.transform.position = trigger.transform.position;
+        Run(0.05f);
         Assert.False(Radio().GetBool("IsOpen"));
+        Object.DestroyImmediate(crate);
         jet.transform.position = trigger.transform.position;
         Run(0.05f);
         Assert.True(Radio().GetBool("IsOpen"));
@@ -72,6 +77,7 @@ public class FlowTests : TestBase
         manager = Host.Find<LevelObjectiveManager>().Single();
         Assert.Empty(manager.GetComponentsInChildren<TestShootable>());
         Assert.True(Get<GameObject>(manager, "boss").activeSelf);
+        Assert.False(Radio().GetBool("IsOpen"));
         Assert.Empty(Host.Find<RadioTrigger>());
 
         Time.timeScale = 0;
@@ -131,7 +137,14 @@ public class FlowTests : TestBase
         jet.TakeDamage(100);
         Assert.True(jet.Dead);
         Assert.True(GameObject.Find("Signal Lost").GetComponent<FlashingGraphic>().enabled);
+        // The towers still stand as the Level unloads; that counts none of them as destroyed.
+        System.IO.TextWriter error = System.Console.Error;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetError(log);
         Run(3.1f);
+        System.Console.SetError(error);
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal(3, Host.Find<LevelObjective>().Count);
         Assert.False(Object.FindObjectOfType<JetControls>().Dead);
         Assert.Null(GameObject.Find("Signal Lost"));
 

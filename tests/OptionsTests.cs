@@ -81,6 +81,10 @@ public class OptionsTests : TestBase
         field.text = "150";
         field.onEndEdit.Invoke("150");
         Assert.Equal(140, Widget<Slider>("FOV").value);
+        field.text = "";
+        field.onEndEdit.Invoke("");
+        Assert.Equal("140", field.text);
+        Assert.Equal(140, Widget<Slider>("FOV").value);
         Object.FindObjectOfType<SettingsMenu>().audioMixer.GetFloat("mainVolume", out float volume);
         Assert.Equal(-20, volume);
         Assert.False(Screen.fullScreen);
