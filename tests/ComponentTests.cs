@@ -26,14 +26,14 @@ public class ComponentTests : TestBase
         jet.transform.position = new Vector3(0, 10, 0);
         Steps(3);
         Assert.True(dust.isPlaying);
+        Assert.Equal(new Vector3(wingtip.position.x, 0, wingtip.position.z), dust.transform.position);
+        Assert.True(Vector3.Angle(Vector3.Lerp(Vector3.up, -wingtip.forward, 0.2f), dust.transform.up) < 1);
+        // At 60 frames a second, frames without a physics step keep the dust on.
         for (int i = 0; i < 6; i++)
         {
             Host.Frame(1 / 60f);
             Assert.True(dust.isPlaying);
         }
-        jet.transform.position = new Vector3(0, 10, 0);
-        Assert.Equal(new Vector3(wingtip.position.x, 0, wingtip.position.z), dust.transform.position);
-        Assert.True(Vector3.Angle(Vector3.Lerp(Vector3.up, -wingtip.forward, 0.2f), dust.transform.up) < 1);
 
         jet.transform.position = new Vector3(0, 100, 0);
         Steps(3);
