@@ -111,11 +111,11 @@ public class JetControls : MonoBehaviour {
     }
     public float RollAngle {
         get {
-            Vector3 localForward = transform.right;
-            Vector3 localForwardProj = Vector3.ProjectOnPlane(transform.right, Vector3.up);
+            Vector3 localRight = transform.right;
+            Vector3 localRightProj = Vector3.ProjectOnPlane(transform.right, Vector3.up);
             // Sign is the opposite of pitch: the right wing raised above the horizon gives a
             // negative roll.
-            return (localForward.y > localForwardProj.y ? -1 : 1) * Vector3.Angle(localForward, localForwardProj);
+            return (localRight.y > localRightProj.y ? -1 : 1) * Vector3.Angle(localRight, localRightProj);
         }
     }
     public float AngleOfAttack => angleOfAttack;
@@ -574,16 +574,16 @@ public class JetControls : MonoBehaviour {
 
 
         //Engine flaps
-        float temp = (1 - throttle) * -45;
+        float flapAngle = (1 - throttle) * -45;
         if (Boosting) {
-            temp = 10;
+            flapAngle = 10;
         }
         else if (Braking) {
-            temp = -45;
+            flapAngle = -45;
         }
 
         foreach(var flap in engineFlaps) {
-            flap.localEulerAngles = new Vector3(Mathf.LerpAngle(flap.localEulerAngles.x, temp, Time.deltaTime * 3), flap.localEulerAngles.y, flap.localEulerAngles.z);
+            flap.localEulerAngles = new Vector3(Mathf.LerpAngle(flap.localEulerAngles.x, flapAngle, Time.deltaTime * 3), flap.localEulerAngles.y, flap.localEulerAngles.z);
         }
 
         //Audio
@@ -1068,9 +1068,9 @@ public class JetControls : MonoBehaviour {
 
         // Induced drag grows with the square of the lift coefficient and always opposes the lift
         // velocity.
-        float inducedDrag_ = v * v;
-        Vector3 inducedDrag__ = -liftVelocity.normalized * sqrVelocity * inducedDrag_ * inducedDrag * inducedDragCurve.Evaluate(Mathf.Max(0, localVelocity.z));
-        return liftForce + inducedDrag__;
+        float inducedDragCoefficient = v * v;
+        Vector3 inducedDragForce = -liftVelocity.normalized * sqrVelocity * inducedDragCoefficient * inducedDrag * inducedDragCurve.Evaluate(Mathf.Max(0, localVelocity.z));
+        return liftForce + inducedDragForce;
     }
 
     void Die() {

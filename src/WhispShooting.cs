@@ -59,14 +59,14 @@ public class WhispShooting : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		Vector3 drctnToPlayer = GameInfo.Instance.v3PlayerPos - transform.position;
-		bool lineOfSightBlocked = Physics.Raycast(transform.position, drctnToPlayer, drctnToPlayer.magnitude, blocksLineOfSight, QueryTriggerInteraction.Ignore);
+		Vector3 directionToPlayer = GameInfo.Instance.v3PlayerPos - transform.position;
+		bool lineOfSightBlocked = Physics.Raycast(transform.position, directionToPlayer, directionToPlayer.magnitude, blocksLineOfSight, QueryTriggerInteraction.Ignore);
 
 		//tracking state
 		if (state == WhispState.tracking)
 		{
 			//break on close range
-			if (!lineOfSightBlocked && drctnToPlayer.magnitude < range)
+			if (!lineOfSightBlocked && directionToPlayer.magnitude < range)
 			{
 				// Braking happens whenever the player is visible and in range, even outside the
 				// view angle.
@@ -78,7 +78,7 @@ public class WhispShooting : MonoBehaviour
 			}
 
 			//check if in shoot range
-			if (Vector3.Angle(transform.forward, drctnToPlayer) <= viewAngle && drctnToPlayer.magnitude <= range && !lineOfSightBlocked)
+			if (Vector3.Angle(transform.forward, directionToPlayer) <= viewAngle && directionToPlayer.magnitude <= range && !lineOfSightBlocked)
 			{
 				pointer.SetPosition(0, transform.position);
 				pointer.SetPosition(1, GameInfo.Instance.v3PlayerPos);
@@ -113,7 +113,7 @@ public class WhispShooting : MonoBehaviour
                 if (lazerPool != null)
 				{
                     GameObject laser = lazerPool.Get();
-                    laser.transform.forward = drctnToPlayer.normalized;
+                    laser.transform.forward = directionToPlayer.normalized;
                     // Spawns 5 units ahead of the tip but aims straight at the player, so the
                     // laser path starts offset from this object.
                     laser.transform.position = transform.position + transform.forward * 5f;
