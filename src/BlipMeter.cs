@@ -22,8 +22,7 @@ public class BlipMeter : HUDElement
         set {
             // Clamps the value to 0 to 1; e.g. with 5 sprites, 0.6 maps to t = 2.4, which shows
             // sprite 2 with no flicker.
-            float tempVal = Mathf.Clamp01(value);
-            this.value = tempVal;
+            this.value = Mathf.Clamp01(value);
             float t = this.value * (meterStates.Length - 1);
             // When the fractional part is at least 0.5, the meter alternates between the two
             // nearest sprites.

@@ -80,7 +80,7 @@ public sealed class MainReticle : Reticle
             b.SetFlipLevel(bracketsFlip);
 
             //move overheat
-            if (!(overheatMeter == null))
+            if (overheatMeter != null)
             {
                 if (overheatMeterTransform == null) { overheatMeterTransform = overheatMeter.GetComponent<RectTransform>(); }
                 // The overheat meter sits left of centre and moves out with the brackets; the
@@ -88,7 +88,7 @@ public sealed class MainReticle : Reticle
                 overheatMeterTransform.anchoredPosition = new Vector2(-bracketsDistance * maxOverheatMeterDist + overheatMeterOffset, 0);
 
                 //move enemy health
-                if (!(enemyHealthMeter == null))
+                if (enemyHealthMeter != null)
                 {
                     if (enemyHealthMeterTransform == null) { enemyHealthMeterTransform = enemyHealthMeter.GetComponent<RectTransform>(); }
                     enemyHealthMeterTransform.anchoredPosition = new Vector2(bracketsDistance * maxEnemyHealthMeterDist + enemyHealthMeterOffset, 0);

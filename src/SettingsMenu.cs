@@ -132,8 +132,7 @@ public class SettingsMenu : MonoBehaviour
     public void SetFov(float f)
     {
         // Casting drops the fractional part: 95.7 is stored as 95.
-        int fInt = (int)f;
-        Singleton<PlayerSettings>.Instance.FOV = fInt;
+        Singleton<PlayerSettings>.Instance.FOV = (int)f;
         // Writes the stored integer back to the slider and text field so both show the same value.
         if (fovSlider)
             fovSlider.value = Singleton<PlayerSettings>.Instance.FOV;
