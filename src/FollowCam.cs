@@ -130,6 +130,6 @@ public class FollowCam : MonoBehaviour
 
 		// The field of view eases toward a value read from the curve by the target's speed, shifted
 		// by the FOV setting's difference from its default of 90.
-		cam.fieldOfView = Mathf.Lerp(cam.fieldOfView, fovCurve.Evaluate(target.Velocity.magnitude) + Singleton<PlayerSettings>.Instance.FOV - 90, Time.deltaTime*2);
+		cam.fieldOfView = Mathf.Lerp(cam.fieldOfView, fovCurve.Evaluate(target.Velocity.magnitude) + PlayerSettings.Instance.FOV - 90, Time.deltaTime*2);
 	}
 }

@@ -670,28 +670,28 @@ public class JetControls : MonoBehaviour {
     }
 
     private void Awake() {
-        Singleton<InputManager>.Instance.onPitch = OnPitch;
-        Singleton<InputManager>.Instance.onYaw = OnYaw;
-        Singleton<InputManager>.Instance.onRoll = OnRoll;
-        Singleton<InputManager>.Instance.onThrottleUp = OnThrottleUp;
-        Singleton<InputManager>.Instance.onThrottleDown = OnThrottleDown;
-        Singleton<InputManager>.Instance.onBoost = OnBoost;
-        Singleton<InputManager>.Instance.onBrake = OnBrake;
-        Singleton<InputManager>.Instance.onShoot = OnShoot;
-        Singleton<InputManager>.Instance.onFireMissiles = OnFireMissiles;
-        Singleton<InputManager>.Instance.onPause = OnPause;
-        Singleton<InputManager>.Instance.onBack = OnBack;
+        InputManager.Instance.onPitch = OnPitch;
+        InputManager.Instance.onYaw = OnYaw;
+        InputManager.Instance.onRoll = OnRoll;
+        InputManager.Instance.onThrottleUp = OnThrottleUp;
+        InputManager.Instance.onThrottleDown = OnThrottleDown;
+        InputManager.Instance.onBoost = OnBoost;
+        InputManager.Instance.onBrake = OnBrake;
+        InputManager.Instance.onShoot = OnShoot;
+        InputManager.Instance.onFireMissiles = OnFireMissiles;
+        InputManager.Instance.onPause = OnPause;
+        InputManager.Instance.onBack = OnBack;
 
-        Singleton<InputManager>.Instance.onMouseDelta = OnMouseDelta;
+        InputManager.Instance.onMouseDelta = OnMouseDelta;
 
 
         if (PlayerPrefs.HasKey("controlScheme"))
-            Singleton<InputManager>.Instance.SetScheme(PlayerPrefs.GetString("controlScheme"));
+            InputManager.Instance.SetScheme(PlayerPrefs.GetString("controlScheme"));
         else
-            Singleton<InputManager>.Instance.SetScheme("Keyboard");
+            InputManager.Instance.SetScheme("Keyboard");
 
-        Singleton<InputManager>.Instance.SetupMouseControls(Camera.main);
-        Singleton<InputManager>.Instance.SetActionMap("Gameplay");
+        InputManager.Instance.SetupMouseControls(Camera.main);
+        InputManager.Instance.SetActionMap("Gameplay");
     }
 
     // Start is called before the first frame update
@@ -731,13 +731,13 @@ public class JetControls : MonoBehaviour {
     {
         #region Input Processing
         //Process braking input, we avoid using the new system for it due to the mouse controls differing
-        if(Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse" && Braking) {
-            Vector2 mouseDelta = Singleton<InputManager>.Instance.ScreenMouseDelta;
+        if(InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse" && Braking) {
+            Vector2 mouseDelta = InputManager.Instance.ScreenMouseDelta;
             Debug.Log(mouseDelta);
-            mouseDelta *= Singleton<InputManager>.Instance.BrakingMouseSensitivity;
+            mouseDelta *= InputManager.Instance.BrakingMouseSensitivity;
 
-            steering.x = mouseDelta.y * (Singleton<InputManager>.Instance.InvertY ? -1 : 1);
-            steering.y = mouseDelta.x * (Singleton<InputManager>.Instance.InvertX ? -1 : 1);
+            steering.x = mouseDelta.y * (InputManager.Instance.InvertY ? -1 : 1);
+            steering.y = mouseDelta.x * (InputManager.Instance.InvertX ? -1 : 1);
         }
         #endregion
         
@@ -807,17 +807,17 @@ public class JetControls : MonoBehaviour {
 
     void OnPitch(string inputName, InputValue val) {
         // Ignore keyboard & mouse pitch when braking and keyboard & mouse is control scheme
-        if(Braking && Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse")
+        if(Braking && InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse")
             return;
 
-        steering.x = val.Get<float>() * (Singleton<InputManager>.Instance.InvertY && Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse" ? -1 : 1);
+        steering.x = val.Get<float>() * (InputManager.Instance.InvertY && InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse" ? -1 : 1);
     }
     void OnYaw(string inputName, InputValue val) {
         // Ignore keyboard & mouse yaw when braking and keyboard & mouse is control scheme
-        if(Braking && Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse")
+        if(Braking && InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse")
             return;
 
-        steering.y = val.Get<float>() * (Singleton<InputManager>.Instance.InvertX && Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse" ? -1 : 1);
+        steering.y = val.Get<float>() * (InputManager.Instance.InvertX && InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse" ? -1 : 1);
     }
     void OnRoll(string inputName, InputValue val) {
         steering.z = val.Get<float>();
@@ -840,7 +840,7 @@ public class JetControls : MonoBehaviour {
         }
     }
     void OnBoost(string inputName, InputValue val) {
-        if (Singleton<InputManager>.Instance.ToggleBoost) {
+        if (InputManager.Instance.ToggleBoost) {
             if (val.Get<float>() > 0) {
                 boostingInput = !boostingInput;
             }
@@ -849,7 +849,7 @@ public class JetControls : MonoBehaviour {
         }
     }
     void OnBrake(string inputName, InputValue val) {
-        if (Singleton<InputManager>.Instance.ToggleBrake) {
+        if (InputManager.Instance.ToggleBrake) {
             if (val.Get<float>() > 0) {
                 brakingInput = !brakingInput;
             }
@@ -862,14 +862,14 @@ public class JetControls : MonoBehaviour {
                 Cursor.lockState = CursorLockMode.None;
             }
 
-            if(Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse") {
+            if(InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse") {
                 steering = Vector3.zero;
             }
         } else {
             // The check uses the old brakingInput before it is reassigned below, so the cursor and
             // steering change only on a real press or release.
             if ((val.Get<float>() > 0) != brakingInput) {
-                if (Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse") {
+                if (InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse") {
                     steering = Vector3.zero;
                 }
 
@@ -957,8 +957,8 @@ public class JetControls : MonoBehaviour {
     }
 
     void UpdateSingleton() {
-        Singleton<GameInfo>.Instance.currentMeter = MeterLevel;
-        Singleton<GameInfo>.Instance.currentHealth = ShieldHealthNormalized;
+        GameInfo.Instance.currentMeter = MeterLevel;
+        GameInfo.Instance.currentHealth = ShieldHealthNormalized;
     }
 
     void FixedUpdate()
@@ -991,8 +991,8 @@ public class JetControls : MonoBehaviour {
 
             if (steering.sqrMagnitude > 0.0001f) {
                 Vector3 targetAngularVelocity = rb.rotation
-                    * new Vector3(steering.x * (Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse" ? Singleton<InputManager>.Instance.BrakingMouseSensitivity : hoverTurnSpeed),
-                                    steering.y * (Singleton<InputManager>.Instance.CurrentControlScheme == "Keyboard & Mouse" ? Singleton<InputManager>.Instance.BrakingMouseSensitivity : hoverTurnSpeed),
+                    * new Vector3(steering.x * (InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse" ? InputManager.Instance.BrakingMouseSensitivity : hoverTurnSpeed),
+                                    steering.y * (InputManager.Instance.CurrentControlScheme == "Keyboard & Mouse" ? InputManager.Instance.BrakingMouseSensitivity : hoverTurnSpeed),
                                     steering.z * hoverTurnSpeed);
                 Vector3 currentAngularVel = rb.angularVelocity;
                 // Adds acceleration only while spinning slower than the requested rate. The clamp

@@ -7,7 +7,7 @@ public class SceneLoader : MonoBehaviour
     {
         // A full scene load resets the tower progress flag and unpauses time, which a paused menu
         // may have set to zero.
-        Singleton<GameInfo>.Instance.hasClearedTowers = false;
+        GameInfo.Instance.hasClearedTowers = false;
         Time.timeScale = 1f;
         SceneManager.LoadScene(name);
     }

@@ -43,17 +43,17 @@ public class SettingsMenu : MonoBehaviour
     {
         // Saved settings are loaded and applied before the widgets are filled so the widgets show
         // stored values.
-        Singleton<PlayerSettings>.Instance.LoadData();
-        Screen.SetResolution(Singleton<PlayerSettings>.Instance.screenWidth, Singleton<PlayerSettings>.Instance.screenHeight, Singleton<PlayerSettings>.Instance.isFullScreen);
+        PlayerSettings.Instance.LoadData();
+        Screen.SetResolution(PlayerSettings.Instance.screenWidth, PlayerSettings.Instance.screenHeight, PlayerSettings.Instance.isFullScreen);
         // Each setter also saves, so startup rewrites the same data it just loaded.
-        SetVolume(Singleton<PlayerSettings>.Instance.volume);
-        SetFullScreen(Singleton<PlayerSettings>.Instance.isFullScreen);
-        SetFov(Singleton<PlayerSettings>.Instance.FOV);
+        SetVolume(PlayerSettings.Instance.volume);
+        SetFullScreen(PlayerSettings.Instance.isFullScreen);
+        SetFov(PlayerSettings.Instance.FOV);
 
         if (volumeSlider)
-            volumeSlider.value = Singleton<PlayerSettings>.Instance.volume;
+            volumeSlider.value = PlayerSettings.Instance.volume;
         if (fullscreenToggle)
-            fullscreenToggle.isOn = Singleton<PlayerSettings>.Instance.isFullScreen;
+            fullscreenToggle.isOn = PlayerSettings.Instance.isFullScreen;
 
         resolutions = Screen.resolutions;
         List<string> options = new List<string>();
@@ -108,43 +108,43 @@ public class SettingsMenu : MonoBehaviour
         // The slider value goes to the mixer parameter "mainVolume" unchanged, so the slider range
         // sets the volume range directly.
         audioMixer.SetFloat("mainVolume", v);
-        Singleton<PlayerSettings>.Instance.volume = v;
-        Singleton<PlayerSettings>.Instance.SaveData();
+        PlayerSettings.Instance.volume = v;
+        PlayerSettings.Instance.SaveData();
     }
 
     public void SetFullScreen(bool f)
     {
         Screen.fullScreen = f;
-        Singleton<PlayerSettings>.Instance.isFullScreen = f;
-        Singleton<PlayerSettings>.Instance.SaveData();
+        PlayerSettings.Instance.isFullScreen = f;
+        PlayerSettings.Instance.SaveData();
     }
 
     public void SetResolution(int resolutionIndex)
     {
         // The index is the dropdown index, which matches the resolutions array filled in Start.
         Resolution resolution = resolutions[resolutionIndex];
-        Singleton<PlayerSettings>.Instance.screenHeight = resolution.height;
-        Singleton<PlayerSettings>.Instance.screenWidth = resolution.width;
-        Singleton<PlayerSettings>.Instance.SaveData();
+        PlayerSettings.Instance.screenHeight = resolution.height;
+        PlayerSettings.Instance.screenWidth = resolution.width;
+        PlayerSettings.Instance.SaveData();
         Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
     }
 
     public void SetFov(float f)
     {
         // Casting drops the fractional part: 95.7 is stored as 95.
-        Singleton<PlayerSettings>.Instance.FOV = (int)f;
+        PlayerSettings.Instance.FOV = (int)f;
         // Writes the stored integer back to the slider and text field so both show the same value.
         if (fovSlider)
-            fovSlider.value = Singleton<PlayerSettings>.Instance.FOV;
+            fovSlider.value = PlayerSettings.Instance.FOV;
         if (fovText != null)
-            fovText.text = Singleton<PlayerSettings>.Instance.FOV.ToString();
-        Singleton<PlayerSettings>.Instance.SaveData();
+            fovText.text = PlayerSettings.Instance.FOV.ToString();
+        PlayerSettings.Instance.SaveData();
     }
     public void SetFov(string f)
     {
         // Set the fov from settings menu input field; text that is no number keeps the current fov
         if (!float.TryParse(f, out float fFloat))
-            fFloat = Singleton<PlayerSettings>.Instance.FOV;
+            fFloat = PlayerSettings.Instance.FOV;
         // Typed values are clamped to 90 through 140; 150 becomes 140.
         if (fFloat < 90)
             fFloat = 90;
