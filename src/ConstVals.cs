@@ -24,8 +24,7 @@ public enum ThrottleLevel
 public enum GunLockStatus
 {
     /// <summary>
-    /// The explicit values suggest these statuses may be stored or compared as integers, so the
-    /// numbers should not change.
+    /// The statuses have explicit numbers, which should not change.
     /// </summary>
     NoTarget = 0,
     Locking = 1,

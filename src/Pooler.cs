@@ -13,7 +13,7 @@ public class Pooler : MonoBehaviour
     private int initialPoolSize = 10;
 
     /// <summary>
-    /// maxPoolSize is never checked by the shown code.
+    /// maxPoolSize is never checked.
     /// </summary>
     [SerializeField]
     [Tooltip("The max number of objects in the pool. Set to 0 for no max.")]

@@ -1,5 +1,5 @@
 /// <summary>
-/// Used in the file named WispStateMachine; the enum name is spelled WhispState.
+/// The states of a wisp's shooting cycle in WhispShooting.
 /// </summary>
 enum WhispState
 {
